@@ -1,0 +1,142 @@
+/*
+ * Starts the application: Main shows the splash screen, stores the command-line stream id and
+ * title in static fields, adjusts the volume on Vista or 7, and runs the app. The Startup handler
+ * then sets up error-level file logging and a handler that logs unhandled UI exceptions, lowers
+ * the animation frame rate, loads the stream list, which blocks until it finishes or the user
+ * declines a retry, and opens the player with the stored id and title.
+ */
+namespace BelsaRa
+{
+    using System;
+    using System.Linq;
+    using System.Windows;
+    using System.IO;
+    using System.Windows.Threading;
+    using System.Windows.Media.Animation;
+    using System.Reflection;
+    using log4net.Layout;
+    using log4net.Appender;
+    using log4net.Core;
+    using log4net.Config;
+    using log4net;
+    using BelsaRa.Class;   
+    using System.Windows.Controls;
+    using Cjc.ChromiumBrowser.WpfBrowser;
+    using BelsaRa.StreamPlayer;
+
+   /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+    public partial class App : Application
+    {
+        private static log4net.ILog Log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        
+        // constants
+        private const string SettingsConfigSectionName = "telririx.settings";
+
+
+        /// <summary>
+        /// Set in Main before Run and read in Application_Startup, which is why they are static.
+        /// </summary>
+        private static string id="";
+        private static string title="";
+
+
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
+            var location = Assembly.GetExecutingAssembly().Location;
+            //Setup info based on app execution directory
+            string Home = System.IO.Path.GetDirectoryName(location);
+            //Setup logging location (common for all users)
+            string CommonLogPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TelriRix");
+            //Define a log format
+            PatternLayout logPattern = new log4net.Layout.PatternLayout("%date %-5level %message%newline");
+            //Define the logging instance
+            RollingFileAppender logFile = new RollingFileAppender();
+            logFile.Layout = logPattern;
+            logFile.File = CommonLogPath + @"/Logs//LogFile.txt";
+            logFile.AppendToFile = true;
+            // With MaxSizeRollBackups at 0, log4net keeps no backup files and truncates the log
+            // when it reaches 5 MB; the Error threshold drops every lower-level message.
+            logFile.MaximumFileSize = "5MB";
+            logFile.MaxSizeRollBackups = 0;
+            logFile.Threshold = log4net.Core.Level.Error;
+            logFile.ActivateOptions();
+            log4net.Config.BasicConfigurator.Configure(logFile);
+
+
+            Application.Current.DispatcherUnhandledException += new DispatcherUnhandledExceptionEventHandler(AppDispatcherUnhandledException);
+
+            //Forcing 20 fps for a better performance (Especially in Integrated Video Cards)
+            Timeline.DesiredFrameRateProperty.OverrideMetadata(
+              typeof(Timeline),
+              new FrameworkPropertyMetadata { DefaultValue = 20 }
+            );
+
+            // Runs on the UI thread and blocks until the list is loaded or the user declines to
+            // retry.
+            Class.Utility.GetAndLoadDataStatic();
+
+               
+            var player = new StreamPlayer.StreamPlayer(id,title);
+            player.Show();
+
+        }
+
+        [STAThread]
+        public static void Main(string[] args)
+        {
+
+            SplashScreen sp = new SplashScreen("BelsaRaSplashScreen.png");
+            // Passing true makes the splash close by itself once the application has loaded.
+            sp.Show(true);
+
+            // If the first argument contains "youtube", a second argument is required as the title
+            // and args[1] throws when it is missing; otherwise only the id is taken.
+            if (args.Count() > 0)
+            {
+                if (!args[0].Contains("youtube"))
+                {
+                    id = args[0].ToString();
+                }
+                else
+                {
+                    id = args[0];
+                    title = args[1];
+                }
+
+
+            }
+            else
+            {
+                id = "";
+            }
+
+
+            string OScheck = Utility.getOSLegacy();
+            if (OScheck == "Vista" || OScheck == "7")
+            {                
+                AudioMixerHelper.SetVolume(65000);
+            }
+            XmlConfigurator.Configure();
+
+
+            ILog logger = LogManager.GetLogger(typeof(App));
+            logger.Debug("Hello World!");
+            App app = new App();
+            app.InitializeComponent();
+            app.Run();
+
+        }
+
+        /// <summary>
+        /// Logs each unhandled UI-thread exception and marks it handled so the application keeps
+        /// running instead of terminating.
+        /// </summary>
+        public static void AppDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            Log.Error(e.Exception);
+            e.Handled = true;
+        }
+    }
+}

@@ -1,0 +1,153 @@
+/*
+ * Builds a list of calendar events in one of three constructors, then sizes and places the window
+ * at the bottom-right of the main screen's work area, scaled for DPI. After loading, a 250 ms
+ * timer adds one card per tick, and a second timer starts the one-second opacity fade whose
+ * completion closes the window. Each card's dismiss handler closes the window once no card in the
+ * panel is visible. Closing clears the shared active-window reference and may reopen the menu
+ * window.
+ */
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using System.Windows.Media.Animation;
+using System.Threading;
+using System.Drawing.Drawing2D;
+using StarcraftCalendar.Class;
+
+namespace StarcraftCalendar
+{
+    public partial class NotificationArea
+    {
+        private IList<CalendarEvent> nots = new List<CalendarEvent>();
+        private int Timer = 0;
+        /// <summary>
+        /// Upper bound on how many cards are shown; HandleScreen lowers it to the number of card
+        /// slots that fit on the screen.
+        /// </summary>
+        private int nc = Properties.Settings.Default.MaxNotNumber;
+
+        public NotificationArea(IList<CalendarEvent> ilist) {
+            InitializeComponent();
+            nc = Properties.Settings.Default.MaxNotNumber;
+            HandleScreen();
+            // Keeps events with Show set, in reverse order, capped at the work-area height divided
+            // by 119.
+            nots = ilist.Where(x => x.Show).Reverse().Take((Cache.MainScreen.WorkingArea.Height / 119)).ToList();
+        }
+
+        public NotificationArea(CalendarEvent not)
+        {
+            InitializeComponent();
+            HandleScreen();
+            nots.Add(not);
+        }
+
+        private void HandleScreen()
+        {
+            if (Properties.Settings.Default.notsontop && !Utility.IsThereFullscreen()) Topmost = true;
+            var g = Graphics.FromHwnd(IntPtr.Zero);
+            // Maps a DPI of 144 to a 150 percent scale, 120 to 125, and any other value to 100.
+            var dpiYFactor = g.DpiY == 144 ? 150 : (g.DpiY == 120 ? 125 : 100);
+            var dpiXFactor = g.DpiX == 144 ? 150 : (g.DpiX == 120 ? 125 : 100);
+            int oneholder = Properties.Settings.Default.usenewnotifications ? 54 : 124;
+            // For example, a 1040-pixel work area at 144 DPI gives 1040*100/150 = 693, and with
+            // 54-pixel cards that is 12 slots, unless MaxNotNumber is smaller.
+            nc = Math.Min(Properties.Settings.Default.MaxNotNumber, (Cache.MainScreen.WorkingArea.Height * 100 / dpiXFactor) / oneholder);
+
+            var screen = Cache.MainScreen.WorkingArea;
+
+            Left = screen.Left + Cache.MainScreen.WorkingArea.Width*100 / dpiYFactor - (382 * dpiYFactor/100);
+            Top = screen.Top + Cache.MainScreen.WorkingArea.Height * 100 / dpiXFactor - nc * oneholder * dpiXFactor / 100;
+            // The height covers exactly nc slots, so with the numbers above it is 12*54*150/100 =
+            // 972.
+            Height = nc * oneholder * dpiXFactor / 100;
+            Width = 382 * dpiYFactor / 100;
+        }
+
+        public NotificationArea()
+        {
+            InitializeComponent();
+
+            HandleScreen();
+
+            TimeZoneInfo tst = TimeZoneInfo.FindSystemTimeZoneById("Korea Standard Time");
+            // Takes events that are upcoming or that started no more than ShowStartedMinAgo
+            // minutes ago, keeps the first nc, then reverses them.
+            nots = Cache.CachedCalendarEvents.Where(x => x.DateTimeAtCurrentTimeZone() > DateTime.Now.AddMinutes((-1) * Properties.Settings.Default.ShowStartedMinAgo) && x.Show).Take(nc).Reverse().ToList();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            //Setup notification display timer
+            DispatcherTimer dispatcherTimer = new DispatcherTimer();
+            dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
+            dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, 250);
+            dispatcherTimer.Start();
+
+            //Setup FadeTimer
+            DispatcherTimer FadeTimer = new DispatcherTimer();
+            FadeTimer.Tick += new EventHandler(FadeTimer_Tick);
+            // The notificationfade setting is read as whole seconds.
+            FadeTimer.Interval = new TimeSpan(0, 0, 0, Properties.Settings.Default.notificationfade);
+            FadeTimer.Start();
+        }
+        private void FadeTimer_Tick(object sender, EventArgs e)
+        {
+            FormFadeOut.Begin();
+        }
+
+        private void FormFadeOut_Completed(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        void dispatcherTimer_Tick(object sender, EventArgs e)
+        {
+            // Timer is both the tick count and the index of the next event. Inserting each card at
+            // position 0 puts the newest card at the top of the panel. After nc cards or the end
+            // of the list, ticks only increment the counter.
+            if (Timer < nc && Timer < nots.Count)
+            {
+                if (Properties.Settings.Default.usenewnotifications)
+                {
+                    var not = new NotificationBlueNet(nots[Timer]);
+                    not.sbtnHandler += OnClosingNot;
+                    this.NotPanel.Children.Insert(0, not);
+                }
+                else
+                {
+                    var not = new NotificationBlue(nots[Timer]);
+                    not.sbtnHandler += OnClosingNot;
+                    this.NotPanel.Children.Insert(0, not);
+                }
+                
+            }
+            Timer++;
+        }
+
+        private void OnClosingNot(object o, EventArgs eventArgs)
+        {
+            (o as INotificationStyle).sbtnHandler-= OnClosingNot;
+                if (NotPanel.Children.Cast<INotificationStyle>().Where(child => child.GetVisibility() == Visibility.Visible).Count() == 0)
+                {
+                    this.Close();
+                }
+        }
+
+        private void NotArea_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            // Clears the shared reference to this window before the menu may be reopened.
+            Cache.ActiveNotWindows = null;
+            if (Properties.Settings.Default.menualwaysopen)
+            {
+                Cache.MenuWindow = new MenuWindow();
+                Cache.MenuWindow.Show();
+            }
+        }
+    }
+}

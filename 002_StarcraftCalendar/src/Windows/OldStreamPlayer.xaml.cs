@@ -1,0 +1,238 @@
+/*
+ * Plays one stream in an embedded WebBrowser. The constructor picks a service page by provider and
+ * passes the stream's DataLink to it in the query. Clicking "Chat" opens a single ChatPlayer
+ * window beside the player. The `cht` field holds that window while it is open. Minimizing,
+ * restoring, clicking and closing the player are passed on to it. Every way of closing the window
+ * disposes the browser through the Closing handler.
+ */
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.IO;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Navigation;
+using PreEmptive.Attributes;
+using StarcraftCalendar.Class;
+using log4net;
+
+
+namespace StarcraftCalendar.Windows
+{
+    /// <summary>
+    /// Interaction logic for OldStreamPlayer.xaml
+    /// </summary>
+    public partial class OldStreamPlayer
+    {
+        private static readonly ILog Log =
+                   LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        public OldStreamPlayer()
+        {
+            InitializeComponent();
+            webBrowser1.Source = new Uri("http://sccalendar.example/test/test.htm");
+        }
+        public OldStreamPlayer(string link)
+        {
+            InitializeComponent();
+            webBrowser1.Source = new Uri(link);
+
+        }
+
+        /// <summary>
+        /// Holds the stream so ShowChat can read its title and chat info later.
+        /// </summary>
+        StreamInfo gsi;
+
+        [Feature("Show Old Stream Player")]
+        public OldStreamPlayer(StreamInfo si)
+        {
+            InitializeComponent();
+            
+            
+            // Places the window at a random spot 20 to 119 pixels in from the top-left of the main
+            // screen's work area, since `Next(100)` returns 0 to 99. This keeps several players
+            // from stacking exactly on top of each other.
+            System.Drawing.Rectangle primaryScreenWorkingArea = Cache.MainScreen.WorkingArea;
+            Random r = Cache.MahRandom;
+            this.Left = primaryScreenWorkingArea.Left + 20 + r.Next(100);
+            this.Top = primaryScreenWorkingArea.Top + 20 + r.Next(100);
+            
+            gsi = si;
+            // Streams with no chat info get no Chat label, so ShowChat cannot be reached for them.
+            if(string.IsNullOrEmpty(gsi.ChatInfo))
+            {
+                chtlbl.Visibility = Visibility.Collapsed;
+            }
+            if (si.Provider == StreamProviders.Justin)
+            {
+                webBrowser1.Source = new System.Uri("http://sccalendar.example/telririx/streamer/justin?link=" + si.DataLink);
+
+
+            }
+            else if (si.Provider == StreamProviders.Blip)
+            {
+                webBrowser1.Source = new System.Uri("http://sccalendar.example/telririx/streamer/blip?link=" + si.DataLink);
+
+
+            }
+            else
+            {
+                webBrowser1.Source = new System.Uri("http://sccalendar.example/telririx/streamer/index?link=" + si.DataLink);
+
+            }
+
+            ImageSourceConverter ic = new ImageSourceConverter();
+            // LogoSource may be a packaged resource URI or a web image URL. ImageSourceConverter
+            // accepts either.
+            Icon = (ImageSource)ic.ConvertFromString(si.LogoSource);
+
+            stitle.Text = gsi.Title;
+
+        }
+
+        private void DragWindow(object sender, MouseButtonEventArgs e)
+        {
+            DragMove();
+        }
+        private void MinimizeB(object sender, MouseButtonEventArgs e)
+        {
+            WindowState = WindowState.Minimized;
+            if (cht != null)
+            {
+                cht.WindowState = WindowState.Minimized;
+            }
+        }
+        private void CloseB(object sender, MouseButtonEventArgs mouseButtonEventArgs)
+        {
+            if (cht != null)
+            {
+                cht.Close();
+            }
+            webBrowser1.Dispose();
+            Close();
+        }
+        /// <summary>
+        /// Restores the 720×475 size declared in the XAML.
+        /// </summary>
+        private void OriginalSize(object sender, MouseButtonEventArgs e)
+        {
+
+
+            WindowState = WindowState.Normal;
+            this.Height = 475;
+            this.Width = 720;
+        }
+       
+        
+        /// <summary>
+        /// Null whenever no chat window is open.
+        /// </summary>
+        ChatPlayer cht;
+        
+        
+  
+        
+        
+        
+
+
+        private void webBrowser1_Navigating(object sender, NavigatingCancelEventArgs e)
+        {
+        }
+
+        private void ShowChat(object sender, MouseButtonEventArgs e)
+        {
+
+            // Only one chat window can exist; further clicks do nothing while it is open. It opens
+            // 5 pixels to the right of the player, with the same top edge.
+            if (cht == null)
+            {
+                cht = new ChatPlayer(gsi.Title, gsi.ChatInfo);
+                cht.Closing += ChtNullify;
+
+                cht.Left = Left + this.Width + 5;
+                cht.Top = Top;
+
+                cht.Show();
+
+            }
+
+        }
+        /// <summary>
+        /// Clearing the field on close lets the next click open a new chat window.
+        /// </summary>
+        private void ChtNullify(object sender, CancelEventArgs cancelEventArgs)
+        {
+            cht = null;
+        }
+
+        /// <summary>
+        /// Any click in the player also brings the chat window forward, so the pair behaves as one
+        /// unit.
+        /// </summary>
+        private void Window_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            if(cht != null)
+            {
+                cht.Activate();
+            }
+        }
+
+        /// <summary>
+        /// A restore to Normal is passed on to the chat window; maximizing is not.
+        /// </summary>
+        private void Window_StateChanged(object sender, EventArgs e)
+        {
+            if (WindowState == WindowState.Normal)
+            {
+                if (cht != null)
+                {
+                    cht.WindowState = WindowState.Normal;
+                }
+            }
+        }
+
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            if (cht != null)
+            {
+                cht.Close();
+            }
+            Close();
+        }
+
+        private void btnMaximize_Click(object sender, RoutedEventArgs e)
+        {
+
+            if (WindowState != WindowState.Maximized)
+            {
+                WindowState = WindowState.Maximized;
+            }
+            else
+            {
+                WindowState = WindowState.Normal;
+            }
+        }
+
+        private void btnMinimize_Click(object sender, RoutedEventArgs e)
+        {
+            WindowState = WindowState.Minimized;
+            if (cht != null)
+            {
+                cht.WindowState = WindowState.Minimized;
+            }
+        }
+
+        /// <summary>
+        /// Runs on every close path, including the title-bar buttons, so the browser is always
+        /// disposed.
+        /// </summary>
+        private void MainW_Closing(object sender, CancelEventArgs e)
+        {
+            webBrowser1.Dispose();
+        }
+    }
+}
