@@ -21,7 +21,6 @@ namespace BelsaRa
     using log4net;
     using BelsaRa.Class;   
     using System.Windows.Controls;
-    using Cjc.ChromiumBrowser.WpfBrowser;
     using BelsaRa.StreamPlayer;
 
    /// <summary>

@@ -24,7 +24,6 @@ namespace BelsaRa.Class
     using System.Xml.Linq;
     using log4net;
     using System.Windows.Controls;
-    using Cjc.ChromiumBrowser.WpfBrowser;
 
     class Utility
     {        

@@ -13,7 +13,6 @@ using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using BelsaRa.Class;
 using System.Windows.Forms;
-using Cjc.ChromiumBrowser.WpfBrowser;
 
 namespace BelsaRa.StreamPlayer
 {
