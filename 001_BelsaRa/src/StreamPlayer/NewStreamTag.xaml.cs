@@ -36,8 +36,11 @@ namespace BelsaRa.StreamPlayer
 
         private void WindowLoaded(object sender, RoutedEventArgs e)
         {
-
-
+            hiddenid.Text = StreamTagInfo.Pid;
+            Title.Text = string.IsNullOrEmpty(StreamTagInfo.TName) ? StreamTagInfo.Title : StreamTagInfo.TName;
+            Viewerlbl.Content = StreamTagInfo.CurrentViewerCount;
+            Providerlbl.Source = Utility.GetProviderLogo(StreamTagInfo.Provider);
+            FeaturedImage.Visibility = StreamTagInfo.Featured ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>
