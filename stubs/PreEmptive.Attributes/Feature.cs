@@ -11,7 +11,7 @@ namespace PreEmptive.Attributes
         Stop
     }
 
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.All)]
     public sealed class FeatureAttribute : Attribute
     {
         public FeatureAttribute(string name)
