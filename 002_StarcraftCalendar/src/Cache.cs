@@ -15,7 +15,6 @@ using System.Windows;
 using System.Windows.Forms;
 using StarcraftCalendar.Settings;
 using StarcraftCalendar.Notifications;
-using StarcraftCalendar.LegacyCode;
 
 namespace StarcraftCalendar
 {
@@ -135,7 +134,7 @@ namespace StarcraftCalendar
         {
             get
             {
-                return _notifyIcon ?? new NotifyIcon();
+                return _notifyIcon ?? (_notifyIcon = new NotifyIcon());
             }
             set
             {

@@ -18,6 +18,7 @@ using System.Windows.Media.Animation;
 using System.Threading;
 using System.Drawing.Drawing2D;
 using StarcraftCalendar.Class;
+using StarcraftCalendar.Notifications;
 
 namespace StarcraftCalendar
 {

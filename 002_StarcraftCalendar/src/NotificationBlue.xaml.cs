@@ -17,6 +17,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using BExtension;
 using StarcraftCalendar.Class;
+using StarcraftCalendar.Notifications;
 using StarcraftCalendar.Windows;
 
 namespace StarcraftCalendar

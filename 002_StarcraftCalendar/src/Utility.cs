@@ -28,6 +28,7 @@ using System.Collections;
 using PreEmptive.Attributes;
 using StarcraftCalendar.Class;
 using System.IO;
+using RECT = BelsaRa.Class.RECT;
 using System.Globalization;
 
 namespace StarcraftCalendar {
