@@ -99,7 +99,7 @@ namespace StarcraftCalendar
         }
         private void FadeTimer_Tick(object sender, EventArgs e)
         {
-            FormFadeOut.Begin();
+            ((System.Windows.Media.Animation.Storyboard)FindResource("FormFadeOut")).Begin(this);
         }
 
         private void FormFadeOut_Completed(object sender, EventArgs e)

@@ -29,6 +29,7 @@ using PreEmptive.Attributes;
 using StarcraftCalendar.Class;
 using System.IO;
 using RECT = BelsaRa.Class.RECT;
+using StarcraftCalendar.Windows;
 using System.Globalization;
 
 namespace StarcraftCalendar {

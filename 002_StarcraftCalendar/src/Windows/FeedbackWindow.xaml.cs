@@ -78,6 +78,7 @@ namespace StarcraftCalendar.Windows
             Stream writeStream = req.GetRequestStream();
             writeStream.Write(bytes, 0, bytes.Length);
             writeStream.Close();
+            req.GetResponse().Close();
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
@@ -99,7 +100,7 @@ namespace StarcraftCalendar.Windows
                 feedbackbox.Text = "";
             }
             Mouse.OverrideCursor = null;
-            FormFadeOut.Begin();
+            ((System.Windows.Media.Animation.Storyboard)FindResource("FormFadeOut")).Begin(this);
         }
 
         /// <summary>
@@ -123,6 +124,7 @@ namespace StarcraftCalendar.Windows
             Stream writeStream = req.GetRequestStream();
             writeStream.Write(bytes, 0, bytes.Length);
             writeStream.Close();
+            req.GetResponse().Close();
 
         }
 

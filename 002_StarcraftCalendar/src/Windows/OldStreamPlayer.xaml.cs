@@ -15,6 +15,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Navigation;
+using BelsaRa.StreamPlayer;
 using PreEmptive.Attributes;
 using StarcraftCalendar.Class;
 using log4net;
