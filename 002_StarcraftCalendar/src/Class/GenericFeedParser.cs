@@ -57,12 +57,14 @@ namespace StarcraftCalendar.Class
                         {
                             if (thisItem != null)
                             {
+                                // An Atom link gives its address in href, not as text.
+                                string href = rss.GetAttribute("href");
                                 rss.Read();
                                 // Only the first occurrence of a name within an item is kept, so a
                                 // repeated element never overwrites it.
                                 if (!thisItem.Keys.Contains(s))
                                 {
-                                    thisItem.Add(s, rss.Value);
+                                    thisItem.Add(s, href ?? rss.Value);
                                 }
                             
                             }
@@ -70,7 +72,12 @@ namespace StarcraftCalendar.Class
                     }
                 }
             }
-                
+            // The last item has no next item to store it.
+            if (thisItem != null)
+            {
+                items.Add(thisItem);
+            }
+
             List<GenericFeedItem> allItems = new List<GenericFeedItem>();
             GenericFeedItem feedItem;
             DateTime temp;

@@ -72,10 +72,10 @@ namespace StarcraftCalendar.Class
                                          ? item.Element("title").Value.Split('#').Last().Substring(2)
                                          : item.Element("title").Value.Split(' ').Last();
                         var tweetedStream = Cache.CachedStreams.FirstOrDefault(x => x.Id == sid);
-                        // With the favourites-only setting on, a stream is skipped unless its Pid
+                        // With the favourites-only setting on, a stream is skipped unless its Id
                         // is in the `favstreams` setting.
                         if (Properties.Settings.Default.showjustfavoritestreams && 
-                            !Properties.Settings.Default.favstreams.Contains(tweetedStream.Pid)) continue;
+                            !Properties.Settings.Default.favstreams.Contains(tweetedStream.Id)) continue;
                         // Uses TName as the display name when it has text, otherwise Title.
                         var friendlyName = string.IsNullOrEmpty(tweetedStream.TName)
                                                ? tweetedStream.Title
