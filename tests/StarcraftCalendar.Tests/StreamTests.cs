@@ -87,13 +87,19 @@ namespace StarcraftCalendar.Tests
         }
 
         [Fact]
-        public void TheFeedIsReadOnlyUpToTheLastAnnouncedStream()
+        public void AStreamIsAnnouncedOnce()
         {
-            Cache.LastNotifiedStream = "sccalendar: Team Alpha is live alpha";
+            StreamRepository.GetOnlineStreams();
+            Utility.Shown = null;
+            var feed = Tweets();
+            feed.Descendants("channel").Single().AddFirst(new XElement("item",
+                new XElement("title", "sccalendar: Gamma is back #xygamma"),
+                new XElement("pubDate", DateTime.UtcNow.ToString("r"))));
+            Utility.Pages[TweetsUrl] = feed;
 
             StreamRepository.GetOnlineStreams();
 
-            Assert.Equal(new[] { "Beta" }, Utility.Shown.Select(x => x.Title));
+            Assert.Equal(new[] { "Gamma" }, Utility.Shown.Select(x => x.Title));
         }
 
         [Fact]

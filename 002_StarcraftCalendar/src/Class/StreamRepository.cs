@@ -87,6 +87,9 @@ namespace StarcraftCalendar.Class
                                                          kTime.Hour.ToString(), kTime.Minute.ToString(),
                                                          "0", true));
                     }
+                    // The newest item ends the next scan, so a stream is announced once.
+                    var newest = twitterD.Descendants("item").FirstOrDefault();
+                    if (newest != null) Cache.LastNotifiedStream = newest.Element("title").Value;
 
                     // Clears every online flag first, so any cached stream missing from the
                     // service's current list ends up offline.
