@@ -123,9 +123,9 @@ namespace StarcraftCalendar
                 return;
             }
 
-            // Otherwise the built-in player gets the cached stream with the matching Id, or null
-            // if there is none.
-            var player = new OldStreamPlayer(Cache.CachedStreams.FirstOrDefault(x => x.Id == iNot.Id));
+            // Otherwise the built-in player gets the cached stream whose DataLink is the notice's
+            // Id, as the stream notices are made.
+            var player = new OldStreamPlayer(Cache.CachedStreams.FirstOrDefault(x => x.DataLink == iNot.Id));
             player.Show();
         }
 

@@ -32,6 +32,7 @@ namespace StarcraftCalendar.Windows
             Cursor = Utility.GetCursor("images/cursor/SC2-cursor-small.cur");
             sbox.sbtnHandler += sboxOnSearch;
             sbox.cbtnHandler += sboxOnCancel;
+            df.DateChangedHandler += DateTimeFilterChanged;
             // Rows are created in cache order; the window then shows only today's rows.
             foreach (CalendarEvent calendarEvent in Cache.CachedCalendarEvents.Where(x => x.DateTimeAtCurrentTimeZone() > DateTime.Now.AddDays(-3) && x.DateTimeAtCurrentTimeZone() < DateTime.Now.AddDays(10)))
             {
