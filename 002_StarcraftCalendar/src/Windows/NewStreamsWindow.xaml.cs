@@ -60,6 +60,13 @@ namespace StarcraftCalendar.Windows
         private void RefreshStreamData(object sender, RoutedEventArgs routedEventArgs)
         {
             GetAndLoadData();
+            UpdateLayout();
+        }
+
+        private void ListP_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            var stream = ListP.SelectedItem as StreamInfo;
+            if (stream != null) StreamTagSelected(stream.Id);
         }
 
         private void DragWindow(object sender, MouseButtonEventArgs e)
