@@ -57,6 +57,15 @@ namespace StarcraftCalendar.Tests
         }
 
         [Fact]
+        public void AFailedCatalogFetchKeepsTheCatalog()
+        {
+            Utility.Pages.Remove(CatalogUrl);
+
+            Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => StreamRepository.GetAndLoadDataStatic());
+            Assert.Equal(3, Cache.CachedStreams.Count);
+        }
+
+        [Fact]
         public void OnlineStreamsAreMatchedByPidAndAnnouncedFromTheFeed()
         {
             StreamRepository.GetOnlineStreams();
