@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Windows.Controls;
 using System.Windows.Data;
 using StarcraftCalendar.Class;
+using BelsaRa.Class;
 using StarcraftCalendar.Properties;
 
 namespace StarcraftCalendar.Settings
