@@ -75,6 +75,15 @@ namespace StarcraftCalendar.Windows
                     // turns them back into dates for the controls.
                     foreach (XElement currentItem in items)
                     {
+                        // Kept in the shared cache too, so closing saves these items again.
+                        Cache.CachedFeedItems.Add(new GenericFeedItem
+                            {
+                                Source = currentItem.Element("source").Value,
+                                Title = currentItem.Element("title").Value,
+                                Link = currentItem.Element("link").Value,
+                                Description = currentItem.Element("description").Value,
+                                PubDate = DateTime.Parse(currentItem.Element("pubdate").Value)
+                            });
                         // An entry counts as a tweet when its link contains "twitter"; every other
                         // entry, video links included, gets an RssUserControl.
                         if (currentItem.Element("link").Value.Contains("twitter"))
