@@ -90,8 +90,8 @@ namespace BelsaRa
             // Passing true makes the splash close by itself once the application has loaded.
             sp.Show(true);
 
-            // If the first argument contains "youtube", a second argument is required as the title
-            // and args[1] throws when it is missing; otherwise only the id is taken.
+            // If the first argument contains "youtube", a second argument, when given, is the title;
+            // otherwise only the id is taken, and the player finds the stream by its DataLink.
             if (args.Count() > 0)
             {
                 if (!args[0].Contains("youtube"))
@@ -101,7 +101,7 @@ namespace BelsaRa
                 else
                 {
                     id = args[0];
-                    title = args[1];
+                    title = args.Count() > 1 ? args[1] : "";
                 }
 
 
