@@ -122,7 +122,7 @@ namespace StarcraftCalendar
                 }
                 else
                 {
-                    var not = new NotificationBlue(nots[Timer]);
+                    var not = new NotificationBlue(nots[Timer]) { Height = 124 };
                     not.sbtnHandler += OnClosingNot;
                     this.NotPanel.Children.Insert(0, not);
                 }

@@ -3,7 +3,7 @@
  * the event image and a countdown. A left click, when the new calendar setting is on, jumps to the
  * event in a calendar window, or opens a player for a stream. A right click slides the card out,
  * collapses it and then raises sbtnHandler. The checkbox writes the shown flag back to the cached
- * event with the same Id.
+ * calendar event with the same Id, where there is one.
  */
 using System;
 using System.Diagnostics;
@@ -156,14 +156,17 @@ namespace StarcraftCalendar
 
         private void showcb_Click(object sender, RoutedEventArgs e)
         {
-            // IsChecked is nullable; an indeterminate state leaves the cached flag unchanged.
+            // IsChecked is nullable; an indeterminate state leaves the cached flag unchanged. A
+            // stream notice's Id is a DataLink that no calendar event has, so it changes nothing.
+            var calendarEvent = Cache.CachedCalendarEvents.FirstOrDefault(x => x.Id == iNot.Id);
+            if (calendarEvent == null) return;
             if (showcb.IsChecked == true)
             {
-                Cache.CachedCalendarEvents.FirstOrDefault(x => x.Id == iNot.Id).Show = true;
+                calendarEvent.Show = true;
             }
             else if (showcb.IsChecked == false)
             {
-                Cache.CachedCalendarEvents.FirstOrDefault(x => x.Id == iNot.Id).Show = false;
+                calendarEvent.Show = false;
             }
         }
     }
