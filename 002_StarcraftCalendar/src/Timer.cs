@@ -77,7 +77,8 @@ namespace StarcraftCalendar
             CalendarEvent calendarEvent = Cache.CachedCalendarEvents.Where(x => x.DateTimeAtCurrentTimeZone() > DateTime.Now).FirstOrDefault();
 
             // Event due within a second: show every event starting within twice RefreshTimer
-            // minutes, then aim the timer at the next entry in the list.
+            // minutes, then aim the timer at the next entry in the list; with none, check again in
+            // 30 minutes.
             if (calendarEvent != null &&
                 calendarEvent.DateTimeAtCurrentTimeZone().Subtract(
                     DateTime.Now).TotalSeconds < 1)
@@ -86,6 +87,11 @@ namespace StarcraftCalendar
                         x => x.DateTimeAtCurrentTimeZone() > DateTime.Now && x.DateTimeAtCurrentTimeZone()
                             < DateTime.Now.AddMinutes(2*Properties.Settings.Default.RefreshTimer)).ToList());
 
+                if (Cache.CachedCalendarEvents.IndexOf(calendarEvent) + 1 >= Cache.CachedCalendarEvents.Count)
+                {
+                    dpt.Interval = new TimeSpan(0, 30, 0);
+                    return;
+                }
                 calendarEvent =
                     Cache.CachedCalendarEvents.ElementAt(
                         Cache.CachedCalendarEvents.IndexOf(calendarEvent) + 1);

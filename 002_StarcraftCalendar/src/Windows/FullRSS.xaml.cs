@@ -72,7 +72,9 @@ namespace StarcraftCalendar.Windows
                     IOrderedEnumerable<XElement> items = doc.Descendants("FeedItem").OrderByDescending(x => x.Element("pubdate").Value);
                     // The sort compares the stored pubdate strings, which btnClose_Click writes in
                     // the year-first form XElement uses for DateTime values; DateTime.Parse below
-                    // turns them back into dates for the controls.
+                    // turns them back into dates for the controls. A window closed without its
+                    // close button left its items in the shared cache, so they are dropped first.
+                    Cache.CachedFeedItems.Clear();
                     foreach (XElement currentItem in items)
                     {
                         // Kept in the shared cache too, so closing saves these items again.

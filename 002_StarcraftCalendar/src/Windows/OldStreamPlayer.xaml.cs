@@ -87,8 +87,8 @@ namespace StarcraftCalendar.Windows
 
             ImageSourceConverter ic = new ImageSourceConverter();
             // LogoSource may be a packaged resource URI or a web image URL. ImageSourceConverter
-            // accepts either.
-            Icon = (ImageSource)ic.ConvertFromString(si.LogoSource);
+            // accepts either; an empty one leaves the default icon.
+            if (!string.IsNullOrEmpty(si.LogoSource)) Icon = (ImageSource)ic.ConvertFromString(si.LogoSource);
 
             stitle.Text = gsi.Title;
 
