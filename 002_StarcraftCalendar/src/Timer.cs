@@ -87,14 +87,14 @@ namespace StarcraftCalendar
                         x => x.DateTimeAtCurrentTimeZone() > DateTime.Now && x.DateTimeAtCurrentTimeZone()
                             < DateTime.Now.AddMinutes(2*Properties.Settings.Default.RefreshTimer)).ToList());
 
-                if (Cache.CachedCalendarEvents.IndexOf(calendarEvent) + 1 >= Cache.CachedCalendarEvents.Count)
+                int next = Cache.CachedCalendarEvents.IndexOf(calendarEvent) + 1;
+                if (next >= Cache.CachedCalendarEvents.Count)
                 {
                     dpt.Interval = new TimeSpan(0, 30, 0);
                     return;
                 }
                 calendarEvent =
-                    Cache.CachedCalendarEvents.ElementAt(
-                        Cache.CachedCalendarEvents.IndexOf(calendarEvent) + 1);
+                    Cache.CachedCalendarEvents.ElementAt(next);
                 int seconds = (int)calendarEvent.DateTimeAtCurrentTimeZone().Subtract(
                     DateTime.Now).TotalSeconds;
 
