@@ -76,9 +76,16 @@ namespace BelsaRa
             // retry.
             Class.Utility.GetAndLoadDataStatic();
 
-               
+            // A declined retry has started the shutdown; so has a player with no stream to play.
+            if (this.Dispatcher.HasShutdownStarted)
+            {
+                return;
+            }
             var player = new StreamPlayer.StreamPlayer(id,title);
-            player.Show();
+            if (!this.Dispatcher.HasShutdownStarted)
+            {
+                player.Show();
+            }
 
         }
 

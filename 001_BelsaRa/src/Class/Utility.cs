@@ -74,6 +74,7 @@ namespace BelsaRa.Class
                         return XDocument.Load(stream);
                     }
                 }
+                httpResponse.Close();
                 return null;
             }
             catch (Exception)

@@ -56,11 +56,11 @@ namespace BelsaRa.StreamPlayer
             {
                 case 0x0084/*NCHITTEST*/ :
                     {
-                        // The low word of lParam holds the screen x; values above 60535 are read
-                        // as negative, e.g. 65530 becomes 65530 - 65535 = -5, for monitors left of
+                        // The low word of lParam holds the screen x; values above 32767 are read
+                        // as negative, e.g. 65531 becomes 65531 - 65536 = -5, for monitors left of
                         // the primary. Shifting the signed int right keeps the sign of y from the
                         // high word.
-                        int x = ((lParam.ToInt32() & 0xFFFF) > 60535 ? (lParam.ToInt32() & 0xFFFF) - 0xFFFF : lParam.ToInt32() & 0xFFFF);
+                        int x = ((lParam.ToInt32() & 0xFFFF) > 0x7FFF ? (lParam.ToInt32() & 0xFFFF) - 0x10000 : lParam.ToInt32() & 0xFFFF);
                         int y = lParam.ToInt32() >> 16;
 
                         System.Windows.Point location = new System.Windows.Point(x, y);
