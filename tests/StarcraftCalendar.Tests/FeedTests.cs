@@ -32,6 +32,8 @@ namespace StarcraftCalendar.Tests
             Assert.Equal("http://www.youtube.com/watch?v=abc123", items[0].Link);
             Assert.Equal("Second game.", items[1].Description);
             Assert.Equal(new DateTime(2026, 12, 22, 12, 0, 0), items[0].PubDate.ToUniversalTime());
+            // A self-closing link leaves the element right after it to be read.
+            Assert.Equal(new DateTime(2026, 12, 23, 12, 0, 0), items[1].PubDate.ToUniversalTime());
         }
     }
 }

@@ -16,10 +16,10 @@ namespace StarcraftCalendar.Class
         {
             get { return _source; }
             set
-            {   if(value.Contains("Uploads by "))
+            {   if(value.StartsWith("Uploads by "))
                 {
-                    // The first 11 characters are dropped whenever the text contains "Uploads by
-                    // "; for example, "Uploads by Foo" becomes "Foo".
+                    // The first 11 characters are dropped whenever the text starts with "Uploads
+                    // by "; for example, "Uploads by Foo" becomes "Foo".
                     _source = value.Substring(11, value.Length - 11);
                 }
                 else

@@ -22,51 +22,63 @@ namespace StarcraftCalendar.Class
             // fetched.
             rss.XmlResolver = null;
             string s;
-            while (rss.Read())
+            // Closing the reader also closes the file or network stream that it opened, also when a
+            // read throws.
+            using (rss)
             {
-                if (rss.NodeType == XmlNodeType.Element)
+                while (rss.Read())
                 {
-                    s = rss.Name;
-                    // Only this test ignores case; other names keep their original case, so the
-                    // switch only matches keys such as "pubDate" spelled exactly.
-                    if (s.ToLowerInvariant() == "item" || s.ToLowerInvariant() == "entry")
+                    if (rss.NodeType == XmlNodeType.Element)
                     {
-                        // The finished previous item is stored before a new one, seeded with the
-                        // current source name, takes its place.
-                        if (thisItem != null)
+                        s = rss.Name;
+                        // Only this test ignores case; other names keep their original case, so the
+                        // switch only matches keys such as "pubDate" spelled exactly.
+                        if (s.ToLowerInvariant() == "item" || s.ToLowerInvariant() == "entry")
                         {
-                                    items.Add(thisItem);
-                        }
-                        thisItem = new Dictionary<string, string>();
-                        thisItem.Add("source", sourceName);
-                    }
-                    else
-                    {
-                        if (thisItem == null)
-                        {
-                            // Advancing one node puts the reader on the element's content,
-                            // normally its text node, whose Value is then read.
-                            rss.Read();
-                            if (s.ToLowerInvariant() == "title")
+                            // The finished previous item is stored before a new one, seeded with the
+                            // current source name, takes its place.
+                            if (thisItem != null)
                             {
-                                sourceName = rss.Value;
+                                        items.Add(thisItem);
                             }
-                            
+                            thisItem = new Dictionary<string, string>();
+                            thisItem.Add("source", sourceName);
                         }
                         else
                         {
-                            if (thisItem != null)
+                            if (thisItem == null)
                             {
-                                // An Atom link gives its address in href, not as text.
-                                string href = rss.GetAttribute("href");
-                                rss.Read();
-                                // Only the first occurrence of a name within an item is kept, so a
-                                // repeated element never overwrites it.
-                                if (!thisItem.Keys.Contains(s))
+                                // Advancing one node puts the reader on the element's content,
+                                // normally its text node, whose Value is then read; a self-closing
+                                // element has none, and the next node is left to the loop.
+                                if (!rss.IsEmptyElement)
                                 {
-                                    thisItem.Add(s, href ?? rss.Value);
+                                    rss.Read();
+                                }
+                                if (s.ToLowerInvariant() == "title")
+                                {
+                                    sourceName = rss.Value;
                                 }
                             
+                            }
+                            else
+                            {
+                                if (thisItem != null)
+                                {
+                                    // An Atom link gives its address in href, not as text.
+                                    string href = rss.GetAttribute("href");
+                                    if (!rss.IsEmptyElement)
+                                    {
+                                        rss.Read();
+                                    }
+                                    // Only the first occurrence of a name within an item is kept, so a
+                                    // repeated element never overwrites it.
+                                    if (!thisItem.Keys.Contains(s))
+                                    {
+                                        thisItem.Add(s, href ?? rss.Value);
+                                    }
+                            
+                                }
                             }
                         }
                     }
