@@ -28,7 +28,8 @@ namespace StarcraftCalendar.Tests
         }
 
         /// <summary>
-        /// Newest first, as the feed gives them: beta and alpha a minute ago, gamma long before.
+        /// Newest first, as the feed gives them: beta, a stream the catalog lacks and alpha a minute
+        /// ago, gamma long before.
         /// </summary>
         private static XDocument Tweets()
         {
@@ -37,6 +38,7 @@ namespace StarcraftCalendar.Tests
                 new XElement("pubDate", DateTime.UtcNow.AddMinutes(-minutes).ToString("r")));
             return new XDocument(new XElement("rss", new XElement("channel",
                 item("sccalendar: Beta went live #xybeta", 1),
+                item("sccalendar: Delta went live #xydelta", 1),
                 item("sccalendar: Team Alpha is live alpha", 1),
                 item("sccalendar: Gamma went live #xygamma", 60))));
         }

@@ -72,6 +72,8 @@ namespace StarcraftCalendar.Class
                                          ? item.Element("title").Value.Split('#').Last().Substring(2)
                                          : item.Element("title").Value.Split(' ').Last();
                         var tweetedStream = Cache.CachedStreams.FirstOrDefault(x => x.Id == sid);
+                        // A stream that the catalog does not hold is not announced.
+                        if (tweetedStream == null) continue;
                         // With the favourites-only setting on, a stream is skipped unless its Id
                         // is in the `favstreams` setting.
                         if (Properties.Settings.Default.showjustfavoritestreams && 
@@ -339,8 +341,8 @@ namespace StarcraftCalendar.Class
                 si.LogoSource = !string.IsNullOrEmpty(stream.Element("results").Element("image_url_medium").Value)
                     ? stream.Element("results").Element("image_url_medium").Value
                     : "pack://application:,,/images/logos/selendis.gif";
-                // The page URL is built from the title, not the id.
-                si.PageUrl = "http://justin.tv/" + si.Title;
+                // The page URL is built from the id, the channel name.
+                si.PageUrl = "http://justin.tv/" + si.Id;
                 si.Featured = Cache.FeaturedStreams.Contains(si.Id);
                 si.Favorited = Properties.Settings.Default.favstreams.Contains(si.Id);
                 return si;
