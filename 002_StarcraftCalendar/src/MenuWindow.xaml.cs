@@ -51,6 +51,7 @@ namespace StarcraftCalendar
             // Maps DPI to a percentage: 144 gives 150, 120 gives 125, anything else gives 100.
             int intResolutionMultiplierX = ((int)graphics.DpiY == 144) ? 150 : ((int)graphics.DpiY == 120) ? 125 : 100; //set resoltion mutliplier
             int intResolutionMultiplierY = ((int)graphics.DpiX == 144) ? 150 : ((int)graphics.DpiX == 120) ? 125 : 100; //set resoltion mutliplier
+            graphics.Dispose();
 
             // Pixels are divided by the percentage to get units, and Top slides up by the window
             // height over 250 ms. For example, a 1080-pixel working area at 144 DPI gives 1080 *
@@ -75,12 +76,11 @@ namespace StarcraftCalendar
 
             Log.Debug("MenuWindow Created");
 
-            // At 150 percent, a 532 height becomes 532 * 150 / 100 = 798.
-            Height = height * intResolutionMultiplierY / 100;
+            // Height is in units already, the same units as the slide offset.
+            Height = height;
 
             DispatcherTimer aTimer;
-            // Menufade is truncated to whole seconds; the timer is not stopped here, so it keeps
-            // ticking at that interval.
+            // Menufade is truncated to whole seconds; the timer stops when the menu closes.
             if (Properties.Settings.Default.menualwaysopen == false)
             {
                 aTimer = new DispatcherTimer();
@@ -88,6 +88,7 @@ namespace StarcraftCalendar
                 aTimer.Tick += FadeTimer_Tick;
                 aTimer.Interval = new TimeSpan(0, 0, 0, (int) Properties.Settings.Default.menufade);
                 aTimer.Start();
+                Closed += delegate { aTimer.Stop(); };
             }
         }
 
@@ -185,6 +186,7 @@ namespace StarcraftCalendar
             shinyProcess.StartInfo.UseShellExecute = false;
 
             shinyProcess.Start();
+            shinyProcess.Dispose();
         }
 
         [PreEmptive.Attributes.Feature("Show Settings")]

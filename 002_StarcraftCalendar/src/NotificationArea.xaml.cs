@@ -55,6 +55,7 @@ namespace StarcraftCalendar
             // Maps a DPI of 144 to a 150 percent scale, 120 to 125, and any other value to 100.
             var dpiYFactor = g.DpiY == 144 ? 150 : (g.DpiY == 120 ? 125 : 100);
             var dpiXFactor = g.DpiX == 144 ? 150 : (g.DpiX == 120 ? 125 : 100);
+            g.Dispose();
             int oneholder = Properties.Settings.Default.usenewnotifications ? 54 : 124;
             // For example, a 1040-pixel work area at 144 DPI gives 1040*100/150 = 693, and with
             // 54-pixel cards that is 12 slots, unless MaxNotNumber is smaller.
@@ -62,12 +63,12 @@ namespace StarcraftCalendar
 
             var screen = Cache.MainScreen.WorkingArea;
 
-            Left = screen.Left + Cache.MainScreen.WorkingArea.Width*100 / dpiYFactor - (382 * dpiYFactor/100);
-            Top = screen.Top + Cache.MainScreen.WorkingArea.Height * 100 / dpiXFactor - nc * oneholder * dpiXFactor / 100;
-            // The height covers exactly nc slots, so with the numbers above it is 12*54*150/100 =
-            // 972.
-            Height = nc * oneholder * dpiXFactor / 100;
-            Width = 382 * dpiYFactor / 100;
+            // The card sizes are in units already, so only the work area is scaled.
+            Left = screen.Left + Cache.MainScreen.WorkingArea.Width*100 / dpiYFactor - 382;
+            Top = screen.Top + Cache.MainScreen.WorkingArea.Height * 100 / dpiXFactor - nc * oneholder;
+            // The height covers exactly nc slots, so with the numbers above it is 12*54 = 648.
+            Height = nc * oneholder;
+            Width = 382;
         }
 
         public NotificationArea()
@@ -96,6 +97,13 @@ namespace StarcraftCalendar
             // The notificationfade setting is read as whole seconds.
             FadeTimer.Interval = new TimeSpan(0, 0, 0, Properties.Settings.Default.notificationfade);
             FadeTimer.Start();
+
+            // Both timers end with the window.
+            Closed += delegate
+                {
+                    dispatcherTimer.Stop();
+                    FadeTimer.Stop();
+                };
         }
         private void FadeTimer_Tick(object sender, EventArgs e)
         {

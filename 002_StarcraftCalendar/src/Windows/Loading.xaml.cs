@@ -1,6 +1,6 @@
 /*
- * Shows a splash window with a random three-word status line. It is sized by the system DPI and
- * placed against the right and bottom edges of the main screen's working area. Closing it clears
+ * Shows a splash window with a random three-word status line. It is placed, by the system DPI,
+ * against the right and bottom edges of the main screen's working area. Closing it clears
  * the shared splash reference.
  */
 using System;
@@ -21,16 +21,16 @@ namespace StarcraftCalendar.Windows
             // A DPI of 144 maps to 150 percent and 120 maps to 125; any other value counts as 100.
             int scaleY = (int)graphics.DpiY == 144 ? 150 : (int)graphics.DpiY == 120 ? 125 : 100;
             int scaleX = (int)graphics.DpiX == 144 ? 150 : (int)graphics.DpiX == 120 ? 125 : 100;
+            graphics.Dispose();
 
             var area = Cache.MainScreen.WorkingArea;
             // For example, a 1920-wide working area at 144 DPI gives 1920*100/150 = 1280, so Left
             // is the area's left edge plus 1280, minus 382.
             Left = area.Left + Cache.MainScreen.WorkingArea.Width * 100 / scaleY - 382;
             Top = area.Top + Cache.MainScreen.WorkingArea.Height * 100 / scaleX - 218;
-            // At 150 percent, the base height of 218 becomes 327 and the base width of 382 becomes
-            // 573.
-            Height = 218 * scaleX / 100;
-            Width = 382 * scaleY / 100;
+            // The base size of 382 by 218 is in units already, as the offsets above are.
+            Height = 218;
+            Width = 382;
         }
 
         private string LoadingMessege()
