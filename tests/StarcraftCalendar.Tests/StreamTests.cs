@@ -20,7 +20,8 @@ namespace StarcraftCalendar.Tests
             Utility.Shown = null;
             Cache.LastNotifiedStream = null;
             var settings = Properties.Settings.Default;
-            settings.favstreams = ",alpha";
+            // Beta is a prefix of a favourite, not a favourite.
+            settings.favstreams = ",alpha,betamax";
             settings.showstreamnots = true;
             settings.showjustfavoritestreams = false;
             settings.streamtimerinterval = 300;

@@ -75,9 +75,9 @@ namespace StarcraftCalendar.Class
                         // A stream that the catalog does not hold is not announced.
                         if (tweetedStream == null) continue;
                         // With the favourites-only setting on, a stream is skipped unless its Id
-                        // is in the `favstreams` setting.
+                        // is one of the comma-separated ids of the `favstreams` setting.
                         if (Properties.Settings.Default.showjustfavoritestreams && 
-                            !Properties.Settings.Default.favstreams.Contains(tweetedStream.Id)) continue;
+                            !Properties.Settings.Default.favstreams.Split(',').Contains(tweetedStream.Id)) continue;
                         // Uses TName as the display name when it has text, otherwise Title.
                         var friendlyName = string.IsNullOrEmpty(tweetedStream.TName)
                                                ? tweetedStream.Title
@@ -201,7 +201,7 @@ namespace StarcraftCalendar.Class
                                                : DateTime.MinValue;
                     newstream.LogoSource = stream.Element("logo").Value;
                     // Favourite status here is checked against Id.
-                    newstream.Favorited = Properties.Settings.Default.favstreams.Contains(newstream.Id);
+                    newstream.Favorited = Properties.Settings.Default.favstreams.Split(',').Contains(newstream.Id);
                     temporaryCache.Add(newstream);
                 }
                 catch (Exception e)
@@ -265,7 +265,7 @@ namespace StarcraftCalendar.Class
                 si.PageUrl = stream.Element("channel").Element("link").Value;
                 si.Id = stream.Element("channel").Element(ns + "shortName").Value;
                 si.Featured = Cache.FeaturedStreams.Contains(si.Id);
-                si.Favorited = Properties.Settings.Default.favstreams.Contains(si.Id);
+                si.Favorited = Properties.Settings.Default.favstreams.Split(',').Contains(si.Id);
                 return si;
 
             }
@@ -287,7 +287,7 @@ namespace StarcraftCalendar.Class
                 si.LogoSource = "pack://application:,,/images/logos/owned.png";
                 si.PageUrl = "http://www.own3d.tv/live/" + stream.Element("results").Element("id").Value ?? "";
                 si.Featured = Cache.FeaturedStreams.Contains(si.Id);
-                si.Favorited = Properties.Settings.Default.favstreams.Contains(si.Id);
+                si.Favorited = Properties.Settings.Default.favstreams.Split(',').Contains(si.Id);
                 return si;
             }
             else if (stream.Element("provider").Value == "ustream")
@@ -315,7 +315,7 @@ namespace StarcraftCalendar.Class
                 si.PageUrl = stream.Element("results").Element("url").Value;
                 si.Id = stream.Element("results").Element("id").Value;
                 si.Featured = Cache.FeaturedStreams.Contains(si.Id);
-                si.Favorited = Properties.Settings.Default.favstreams.Contains(si.Id);
+                si.Favorited = Properties.Settings.Default.favstreams.Split(',').Contains(si.Id);
                 return si;
             }
             else if (stream.Element("provider").Value == "justin")
@@ -344,7 +344,7 @@ namespace StarcraftCalendar.Class
                 // The page URL is built from the id, the channel name.
                 si.PageUrl = "http://justin.tv/" + si.Id;
                 si.Featured = Cache.FeaturedStreams.Contains(si.Id);
-                si.Favorited = Properties.Settings.Default.favstreams.Contains(si.Id);
+                si.Favorited = Properties.Settings.Default.favstreams.Split(',').Contains(si.Id);
                 return si;
             }
             else if (stream.Element("provider").Value == "scstreams")
@@ -372,7 +372,7 @@ namespace StarcraftCalendar.Class
                                     : "pack://application:,,/images/logos/selendis.gif";
                 si.PageUrl = "http://www.sc-streams.com/live/17" + si.Id;
                 si.Featured = Cache.FeaturedStreams.Contains(si.Id);
-                si.Favorited = Properties.Settings.Default.favstreams.Contains(si.Id);
+                si.Favorited = Properties.Settings.Default.favstreams.Split(',').Contains(si.Id);
                 return si;
             }
             else

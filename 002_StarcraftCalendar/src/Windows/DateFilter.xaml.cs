@@ -151,10 +151,9 @@ namespace StarcraftCalendar.Windows
             // Requires an open NewCalendar window, because First throws InvalidOperationException
             // when there is none.
             var calendar = Application.Current.Windows.OfType<NewCalendar>().First();
-            // Groups items by the day of the month of their local start. Each tag takes the first
-            // item's time in its group as its date, and groups keep the order of the panel's
-            // children.
-            var dude = calendar.FutureListPanel.Children.Cast<CalendarItem>().GroupBy(n => n.iNot.DateTimeAtCurrentTimeZone().Day)
+            // Groups items by the date of their local start. Each tag takes the first item's time in
+            // its group as its date, and groups keep the order of the panel's children.
+            var dude = calendar.FutureListPanel.Children.Cast<CalendarItem>().GroupBy(n => n.iNot.DateTimeAtCurrentTimeZone().Date)
                 .Select(g => new { Day = g.Key, Date = g.First().iNot.DateTimeAtCurrentTimeZone(), Events = g });
 
             int x = 0;

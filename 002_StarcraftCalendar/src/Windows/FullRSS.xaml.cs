@@ -532,8 +532,8 @@ namespace StarcraftCalendar.Windows
 
             Properties.Settings.Default.Save();
             Cache.CachedFeedItems.Clear();
-            // The shared list is left null after closing, so any later code that uses
-            // Cache.CachedFeedItems must first assign a new list.
+            // The shared list is left null after closing; its getter makes a new empty list on the
+            // next use.
             Cache.CachedFeedItems = null;
             Close();
         }

@@ -93,7 +93,7 @@ namespace StarcraftCalendar.Windows
         public void UpdateLayout()
         {
             ListP.ItemsSource = null;
-            ListP.ItemsSource = Cache.CachedStreams.OrderByDescending(x => x.Online).ThenByDescending(x => x.Favorited).ThenByDescending(x => x.Featured).ThenByDescending(x => x.CurrentViewerCount).ThenByDescending(x => x.Title).ToList();
+            ListP.ItemsSource = Cache.CachedStreams.OrderByDescending(x => x.Online).ThenByDescending(x => x.Favorited).ThenByDescending(x => x.Featured).ThenByDescending(x => x.CurrentViewerCount).ThenBy(x => x.Title).ToList();
         }
 
         private void btnOption_Click(object sender, RoutedEventArgs e)
@@ -155,8 +155,9 @@ namespace StarcraftCalendar.Windows
         {
 
             // favstreams holds ids that each carry a leading comma: favouriting id abc turns ""
-            // into ",abc", and unfavouriting removes the ",abc" text again. The cached stream's
-            // Favorited flag is changed as well, so later sorts of the list see the new state.
+            // into ",abc", and unfavouriting removes that entry again, but not ",abcd". The cached
+            // stream's Favorited flag is changed as well, so later sorts of the list see the new
+            // state.
             if (favicon.Opacity == 0.5)
             {
                 Properties.Settings.Default.favstreams = Properties.Settings.Default.favstreams + "," + streamid.Text;
@@ -165,7 +166,7 @@ namespace StarcraftCalendar.Windows
             }else
             if (favicon.Opacity == 1)
             {
-                Properties.Settings.Default.favstreams = Properties.Settings.Default.favstreams.Replace("," + streamid.Text, "");
+                Properties.Settings.Default.favstreams = string.Concat(Properties.Settings.Default.favstreams.Split(',').Where(x => x != "" && x != streamid.Text).Select(x => "," + x));
                 favicon.Opacity = 0.5;
                 Cache.CachedStreams.FirstOrDefault(x => x.Id == streamid.Text).Favorited = false;
             }
@@ -185,6 +186,7 @@ namespace StarcraftCalendar.Windows
                 proc.StartInfo.UseShellExecute = false;
                 proc.StartInfo.Arguments = Cache.CachedStreams.FirstOrDefault(x => x.Id == id).DataLink;
                 proc.Start();
+                proc.Dispose();
             }
             else
             {
