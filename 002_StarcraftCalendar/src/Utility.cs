@@ -322,7 +322,7 @@ namespace StarcraftCalendar {
                         result = "95";
                         break;
                     case 10:
-                        if(vs.Revision.ToString() == "2222A")
+                        if(vs.Build == 2222)
                             result = "98SE";
                         else
                             result = "98";
@@ -456,6 +456,7 @@ namespace StarcraftCalendar {
         public static void StartItAll() {
             Log.Info("Running StartItAll()");
             TimeController tc = new TimeController();
+            bool refreshed = false;
             try {
                 System.Xml.Linq.XDocument worldbox = new System.Xml.Linq.XDocument();
                 worldbox = GetXml("http://www.calendar-service.example/telririx/version.xml");
@@ -466,18 +467,22 @@ namespace StarcraftCalendar {
                 string currentVersion = worldbox.Element("root").Element("currentversion").Value;
                 if(currentVersion != "TelriRix" + assversion.Major + "." + assversion.Minor + "." + assversion.Build + "." + assversion.Revision) {
                     Cache.GotUpdate = true;
+                    refreshed = true;
                     RefreshAll();
                     JustAFiller();
                     tc.StartMainTimer();
 
                 } else {
+                    refreshed = true;
                     RefreshAll();
                     JustAFiller();
                     tc.StartMainTimer();
                 }
             } catch(Exception ex) {
                 Log.Error(ex);
-                RefreshAll();
+                // A refresh that failed itself is not run a second time.
+                if(!refreshed)
+                    RefreshAll();
                 JustAFiller();
                 tc.StartMainTimer();
             }

@@ -155,7 +155,7 @@ namespace BelsaRa.Class
                         version = "95";
                         break;
                     case 10:
-                        if (vs.Revision.ToString() == "2222A")
+                        if (vs.Build == 2222)
                             version = "98SE";
                         else
                             version = "98";

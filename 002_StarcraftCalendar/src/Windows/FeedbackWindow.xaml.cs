@@ -2,8 +2,8 @@
  * Feedback dialog that posts the feedback text, a space and the optional contact text as a UTF-8
  * request body to a fixed web service. SendClick checks that feedback was entered, shows the
  * sending overlay and hands the combined text to a BackgroundWorker. Its completion handler
- * reports success, clears the cursor override and starts the fade-out storyboard, whose Completed
- * event closes the window.
+ * clears the cursor override and, on success, reports it and starts the fade-out storyboard, whose
+ * Completed event closes the window; a failure is shown and the window stays.
  */
 using System;
 using System.ComponentModel;
@@ -87,9 +87,9 @@ namespace StarcraftCalendar.Windows
         }
 
         /// <summary>
-        /// On success the overlay text changes and both boxes are cleared; on error or cancellation
-        /// they keep their text. Either way the cursor override is dropped and the fade-out runs,
-        /// which closes the window.
+        /// On success the overlay text changes, both boxes are cleared and the fade-out runs, which
+        /// closes the window. On error or cancellation a message says so, the overlay goes and the
+        /// boxes keep their text. Either way the cursor override is dropped.
         /// </summary>
         void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -98,6 +98,13 @@ namespace StarcraftCalendar.Windows
                 Sit.Content = "SENT!";
                 ContactBox.Text = "";
                 feedbackbox.Text = "";
+            }
+            else
+            {
+                Mouse.OverrideCursor = null;
+                sendingarea.Visibility = Visibility.Collapsed;
+                MessageBox.Show("Can not send the feedback at this moment. Please try again later.");
+                return;
             }
             Mouse.OverrideCursor = null;
             ((System.Windows.Media.Animation.Storyboard)FindResource("FormFadeOut")).Begin(this);
@@ -136,15 +143,14 @@ namespace StarcraftCalendar.Windows
                 MessageBox.Show("You must enter a feedaback.");
                 return;
             }
-            using (new OverrideCursor(Utility.GetCursor("images/cursor/SC2-cursor-busy.ani")))
-            {
-                sendingarea.Visibility = Visibility.Visible;   
-                _backgroundWorker = new BackgroundWorker();
-                _backgroundWorker.DoWork += SendFeedback;
-                _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
-                // The text is combined here on the UI thread and passed as the worker argument.
-                _backgroundWorker.RunWorkerAsync(feedbackbox.Text + " " + ContactBox.Text);
-            }
+            // The busy cursor stays until the completion handler drops the override.
+            Mouse.OverrideCursor = Utility.GetCursor("images/cursor/SC2-cursor-busy.ani");
+            sendingarea.Visibility = Visibility.Visible;   
+            _backgroundWorker = new BackgroundWorker();
+            _backgroundWorker.DoWork += SendFeedback;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
+            // The text is combined here on the UI thread and passed as the worker argument.
+            _backgroundWorker.RunWorkerAsync(feedbackbox.Text + " " + ContactBox.Text);
         }
 
         private void FormFadeOut_Completed(object sender, EventArgs e)
