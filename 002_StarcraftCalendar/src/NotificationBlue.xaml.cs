@@ -111,7 +111,7 @@ namespace StarcraftCalendar
                 // The external player sits in a TelriRixPlayer folder next to this assembly. The Id is
                 // wrapped in quotes with any embedded quotes removed, so it arrives as one
                 // argument; a null Id passes no arguments.
-                new Process
+                var process = new Process
                     {
                         StartInfo =
                             {
@@ -119,7 +119,9 @@ namespace StarcraftCalendar
                                 UseShellExecute = false,
                                 Arguments = iNot.Id == null ? null : "\"" + iNot.Id.Replace("\"", string.Empty) + "\""
                             }
-                    }.Start();
+                    };
+                process.Start();
+                process.Dispose();
                 return;
             }
 

@@ -215,6 +215,7 @@ namespace StarcraftCalendar.Windows.RssWindow
                 // underscores, so title 'Game "One"' is passed as Game_One.
                 player.StartInfo.Arguments = "\"" + _link.Replace("\"", "") + "\" \"" + _title.Replace(' ', '_').Replace("\"", "") + "\"";
                 player.Start();
+                player.Dispose();
             }
             
         }
