@@ -465,15 +465,14 @@ namespace StarcraftCalendar {
 
 
                 string currentVersion = worldbox.Element("root").Element("currentversion").Value;
+                refreshed = true;
                 if(currentVersion != "TelriRix" + assversion.Major + "." + assversion.Minor + "." + assversion.Build + "." + assversion.Revision) {
                     Cache.GotUpdate = true;
-                    refreshed = true;
                     RefreshAll();
                     JustAFiller();
                     tc.StartMainTimer();
 
                 } else {
-                    refreshed = true;
                     RefreshAll();
                     JustAFiller();
                     tc.StartMainTimer();

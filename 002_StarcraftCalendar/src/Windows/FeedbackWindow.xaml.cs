@@ -93,6 +93,7 @@ namespace StarcraftCalendar.Windows
         /// </summary>
         void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            Mouse.OverrideCursor = null;
             if (!e.Cancelled && (e.Error==null))
             {
                 Sit.Content = "SENT!";
@@ -101,12 +102,10 @@ namespace StarcraftCalendar.Windows
             }
             else
             {
-                Mouse.OverrideCursor = null;
                 sendingarea.Visibility = Visibility.Collapsed;
                 MessageBox.Show("Can not send the feedback at this moment. Please try again later.");
                 return;
             }
-            Mouse.OverrideCursor = null;
             ((System.Windows.Media.Animation.Storyboard)FindResource("FormFadeOut")).Begin(this);
         }
 
