@@ -29,7 +29,7 @@ namespace StarcraftCalendar
         private static string[] _featuredStreamNames;
         private static IList<CalendarEvent> _cachedCalendarEvents;
         private static IList<GenericFeedItem> _cachedFeedItems;
-        private static ObservableCollection<StarcraftCalendar.Class.StreamInfo> _cachedStreamS;
+        private static ObservableCollection<StarcraftCalendar.Class.StreamInfo> _cachedStreams;
         private static LoadingWindow _loadingWindow;
         private static NotifyIcon _notifyIcon;
         private static SettingsWindow _settingsWindow;
@@ -89,18 +89,18 @@ namespace StarcraftCalendar
             // reference will not see later changes.
             get
             {
-                if (_cachedStreamS != null)
+                if (_cachedStreams != null)
                 {
-                    return _cachedStreamS;
+                    return _cachedStreams;
                 }
 
-                _cachedStreamS = new ObservableCollection<StarcraftCalendar.Class.StreamInfo>();
+                _cachedStreams = new ObservableCollection<StarcraftCalendar.Class.StreamInfo>();
 
-                return _cachedStreamS;
+                return _cachedStreams;
             }
             set
             {
-                _cachedStreamS = value;
+                _cachedStreams = value;
             }
         }
 

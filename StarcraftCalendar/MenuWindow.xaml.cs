@@ -79,16 +79,16 @@ namespace StarcraftCalendar
             // Height is in units already, the same units as the slide offset.
             Height = height;
 
-            DispatcherTimer aTimer;
+            DispatcherTimer fadeTimer;
             // Menufade is truncated to whole seconds; the timer stops when the menu closes.
             if (Properties.Settings.Default.menualwaysopen == false)
             {
-                aTimer = new DispatcherTimer();
+                fadeTimer = new DispatcherTimer();
 
-                aTimer.Tick += FadeTimer_Tick;
-                aTimer.Interval = new TimeSpan(0, 0, 0, (int) Properties.Settings.Default.menufade);
-                aTimer.Start();
-                Closed += delegate { aTimer.Stop(); };
+                fadeTimer.Tick += FadeTimer_Tick;
+                fadeTimer.Interval = new TimeSpan(0, 0, 0, (int) Properties.Settings.Default.menufade);
+                fadeTimer.Start();
+                Closed += delegate { fadeTimer.Stop(); };
             }
         }
 
@@ -179,14 +179,14 @@ namespace StarcraftCalendar
 
             var directoryName = System.IO.Path.GetDirectoryName(path);
 
-            var shinyProcess = new Process
+            var chatProcess = new Process
             {
                 StartInfo = { FileName = directoryName + @"/Chat/Floe.exe"}
             };
-            shinyProcess.StartInfo.UseShellExecute = false;
+            chatProcess.StartInfo.UseShellExecute = false;
 
-            shinyProcess.Start();
-            shinyProcess.Dispose();
+            chatProcess.Start();
+            chatProcess.Dispose();
         }
 
         [PreEmptive.Attributes.Feature("Show Settings")]
@@ -259,12 +259,12 @@ namespace StarcraftCalendar
         }
 
         /// <summary>
-        /// Matches on exact runtime type, so a subclass of WindowType is not found. A match is
+        /// Matches on exact runtime type, so a subclass of windowType is not found. A match is
         /// activated and restored to Normal, and no second window is made. Otherwise one is built
         /// with the parameterless constructor, hooked to WindowClosing and shown. Any exception,
         /// such as a missing constructor, is logged and swallowed.
         /// </summary>
-        public void OpenWindow(Type WindowType)
+        public void OpenWindow(Type windowType)
         {
             Animate();
 
@@ -272,7 +272,7 @@ namespace StarcraftCalendar
             {
                 foreach (var item in Application.Current.Windows)
                 {
-                    if (item.GetType() == WindowType)
+                    if (item.GetType() == windowType)
                     {
                         ((Window)item).Activate();
                         ((Window)item).WindowState = WindowState.Normal;
@@ -281,8 +281,8 @@ namespace StarcraftCalendar
                 }
 
                 //only if window isnt found!
-                Log.Info(WindowType.Name + " Created");
-                var window = (Window)Activator.CreateInstance(WindowType);
+                Log.Info(windowType.Name + " Created");
+                var window = (Window)Activator.CreateInstance(windowType);
                 window.Closing += WindowClosing;
                 window.Show();
             }

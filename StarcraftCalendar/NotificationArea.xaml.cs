@@ -24,28 +24,28 @@ namespace StarcraftCalendar
 {
     public partial class NotificationArea
     {
-        private IList<CalendarEvent> nots = new List<CalendarEvent>();
-        private int Timer = 0;
+        private IList<CalendarEvent> events = new List<CalendarEvent>();
+        private int tickCount = 0;
         /// <summary>
         /// Upper bound on how many cards are shown; HandleScreen lowers it to the number of card
         /// slots that fit on the screen.
         /// </summary>
-        private int nc = Properties.Settings.Default.MaxNotNumber;
+        private int cardCount = Properties.Settings.Default.MaxNotNumber;
 
         public NotificationArea(IList<CalendarEvent> ilist) {
             InitializeComponent();
-            nc = Properties.Settings.Default.MaxNotNumber;
+            cardCount = Properties.Settings.Default.MaxNotNumber;
             HandleScreen();
             // Keeps events with Show set, in reverse order, capped at the work-area height divided
             // by 119.
-            nots = ilist.Where(x => x.Show).Reverse().Take((Cache.MainScreen.WorkingArea.Height / 119)).ToList();
+            events = ilist.Where(x => x.Show).Reverse().Take((Cache.MainScreen.WorkingArea.Height / 119)).ToList();
         }
 
         public NotificationArea(CalendarEvent not)
         {
             InitializeComponent();
             HandleScreen();
-            nots.Add(not);
+            events.Add(not);
         }
 
         private void HandleScreen()
@@ -56,18 +56,18 @@ namespace StarcraftCalendar
             var dpiYFactor = g.DpiY == 144 ? 150 : (g.DpiY == 120 ? 125 : 100);
             var dpiXFactor = g.DpiX == 144 ? 150 : (g.DpiX == 120 ? 125 : 100);
             g.Dispose();
-            int oneholder = Properties.Settings.Default.usenewnotifications ? 54 : 124;
+            int cardHeight = Properties.Settings.Default.usenewnotifications ? 54 : 124;
             // For example, a 1040-pixel work area at 144 DPI gives 1040*100/150 = 693, and with
             // 54-pixel cards that is 12 slots, unless MaxNotNumber is smaller.
-            nc = Math.Min(Properties.Settings.Default.MaxNotNumber, (Cache.MainScreen.WorkingArea.Height * 100 / dpiXFactor) / oneholder);
+            cardCount = Math.Min(Properties.Settings.Default.MaxNotNumber, (Cache.MainScreen.WorkingArea.Height * 100 / dpiXFactor) / cardHeight);
 
             var screen = Cache.MainScreen.WorkingArea;
 
             // The card sizes are in units already, so only the work area is scaled.
             Left = screen.Left + Cache.MainScreen.WorkingArea.Width*100 / dpiYFactor - 382;
-            Top = screen.Top + Cache.MainScreen.WorkingArea.Height * 100 / dpiXFactor - nc * oneholder;
-            // The height covers exactly nc slots, so with the numbers above it is 12*54 = 648.
-            Height = nc * oneholder;
+            Top = screen.Top + Cache.MainScreen.WorkingArea.Height * 100 / dpiXFactor - cardCount * cardHeight;
+            // The height covers exactly cardCount slots, so with the numbers above it is 12*54 = 648.
+            Height = cardCount * cardHeight;
             Width = 382;
         }
 
@@ -77,10 +77,9 @@ namespace StarcraftCalendar
 
             HandleScreen();
 
-            TimeZoneInfo tst = TimeZoneInfo.FindSystemTimeZoneById("Korea Standard Time");
             // Takes events that are upcoming or that started no more than ShowStartedMinAgo
-            // minutes ago, keeps the first nc, then reverses them.
-            nots = Cache.CachedCalendarEvents.Where(x => x.DateTimeAtCurrentTimeZone() > DateTime.Now.AddMinutes((-1) * Properties.Settings.Default.ShowStartedMinAgo) && x.Show).Take(nc).Reverse().ToList();
+            // minutes ago, keeps the first cardCount, then reverses them.
+            events = Cache.CachedCalendarEvents.Where(x => x.DateTimeAtCurrentTimeZone() > DateTime.Now.AddMinutes(-Properties.Settings.Default.ShowStartedMinAgo) && x.Show).Take(cardCount).Reverse().ToList();
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -91,18 +90,18 @@ namespace StarcraftCalendar
             dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, 250);
             dispatcherTimer.Start();
 
-            //Setup FadeTimer
-            DispatcherTimer FadeTimer = new DispatcherTimer();
-            FadeTimer.Tick += new EventHandler(FadeTimer_Tick);
+            //Setup fadeTimer
+            DispatcherTimer fadeTimer = new DispatcherTimer();
+            fadeTimer.Tick += new EventHandler(FadeTimer_Tick);
             // The notificationfade setting is read as whole seconds.
-            FadeTimer.Interval = new TimeSpan(0, 0, 0, Properties.Settings.Default.notificationfade);
-            FadeTimer.Start();
+            fadeTimer.Interval = new TimeSpan(0, 0, 0, Properties.Settings.Default.notificationfade);
+            fadeTimer.Start();
 
             // Both timers end with the window.
             Closed += delegate
                 {
                     dispatcherTimer.Stop();
-                    FadeTimer.Stop();
+                    fadeTimer.Stop();
                 };
         }
         private void FadeTimer_Tick(object sender, EventArgs e)
@@ -117,26 +116,26 @@ namespace StarcraftCalendar
 
         void dispatcherTimer_Tick(object sender, EventArgs e)
         {
-            // Timer is both the tick count and the index of the next event. Inserting each card at
-            // position 0 puts the newest card at the top of the panel. After nc cards or the end
+            // tickCount is both the tick count and the index of the next event. Inserting each card at
+            // position 0 puts the newest card at the top of the panel. After cardCount cards or the end
             // of the list, ticks only increment the counter.
-            if (Timer < nc && Timer < nots.Count)
+            if (tickCount < cardCount && tickCount < events.Count)
             {
                 if (Properties.Settings.Default.usenewnotifications)
                 {
-                    var not = new NotificationBlueNet(nots[Timer]);
+                    var not = new NotificationBlueNet(events[tickCount]);
                     not.sbtnHandler += OnClosingNot;
                     this.NotPanel.Children.Insert(0, not);
                 }
                 else
                 {
-                    var not = new NotificationBlue(nots[Timer]) { Height = 124 };
+                    var not = new NotificationBlue(events[tickCount]) { Height = 124 };
                     not.sbtnHandler += OnClosingNot;
                     this.NotPanel.Children.Insert(0, not);
                 }
                 
             }
-            Timer++;
+            tickCount++;
         }
 
         private void OnClosingNot(object o, EventArgs eventArgs)

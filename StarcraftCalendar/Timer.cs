@@ -14,27 +14,27 @@ namespace StarcraftCalendar
 {
     internal class Timer
     {
-        private readonly DispatcherTimer dpt = new DispatcherTimer();
-        private readonly DispatcherTimer sdt = new DispatcherTimer();
+        private readonly DispatcherTimer eventTimer = new DispatcherTimer();
+        private readonly DispatcherTimer streamTimer = new DispatcherTimer();
 
         public void StartTimer()
         {
-            if (!dpt.IsEnabled)
+            if (!eventTimer.IsEnabled)
             {
-                dpt.Tick += dispatcherTimer_Tick;
+                eventTimer.Tick += dispatcherTimer_Tick;
 
-                dpt.Interval = new TimeSpan(0, 0, 30);
-                dpt.Start();
+                eventTimer.Interval = new TimeSpan(0, 0, 30);
+                eventTimer.Start();
             }
 
-            if (!sdt.IsEnabled)
+            if (!streamTimer.IsEnabled)
             {
-                sdt.Tick += StreamTimerTick;
+                streamTimer.Tick += StreamTimerTick;
                 // Only this first stream interval is raised to at least 30 seconds;
                 // StreamTimerTick later uses the setting as is.
                 int timeinterval = Math.Max(Properties.Settings.Default.streamtimerinterval, 30);
-                sdt.Interval = new TimeSpan(0, 0, timeinterval);
-                sdt.Start();
+                streamTimer.Interval = new TimeSpan(0, 0, timeinterval);
+                streamTimer.Start();
             }
         }
 
@@ -43,7 +43,7 @@ namespace StarcraftCalendar
         /// </summary>
         public TimeSpan NextWarnTimeSpan()
         {
-            return dpt.Interval;
+            return eventTimer.Interval;
         }
 
         /// <summary>
@@ -61,9 +61,9 @@ namespace StarcraftCalendar
         {
             // Stopping and starting restarts the countdown with the interval from settings; the
             // poll runs after rescheduling.
-            sdt.Stop();
-            sdt.Interval = new TimeSpan(0, 0, Properties.Settings.Default.streamtimerinterval);
-            sdt.Start();
+            streamTimer.Stop();
+            streamTimer.Interval = new TimeSpan(0, 0, Properties.Settings.Default.streamtimerinterval);
+            streamTimer.Start();
             StreamRepository.GetOnlineStreams();
         }
 
@@ -72,7 +72,6 @@ namespace StarcraftCalendar
         /// </summary>
         private void HandleTimings()
         {
-            TimeZoneInfo timeZoneInfo = TimeZoneInfo.FindSystemTimeZoneById("Korea Standard Time");
             // The first event in cache order whose local start is still ahead.
             CalendarEvent calendarEvent = Cache.CachedCalendarEvents.Where(x => x.DateTimeAtCurrentTimeZone() > DateTime.Now).FirstOrDefault();
 
@@ -90,7 +89,7 @@ namespace StarcraftCalendar
                 int next = Cache.CachedCalendarEvents.IndexOf(calendarEvent) + 1;
                 if (next >= Cache.CachedCalendarEvents.Count)
                 {
-                    dpt.Interval = new TimeSpan(0, 30, 0);
+                    eventTimer.Interval = new TimeSpan(0, 30, 0);
                     return;
                 }
                 calendarEvent =
@@ -106,7 +105,7 @@ namespace StarcraftCalendar
 
                 // Gaps over five minutes are halved so the timer checks again midway; e.g. 900 s
                 // gives 450 s, while 200 s stays 200 s.
-                dpt.Interval = seconds > 300
+                eventTimer.Interval = seconds > 300
                                      ? new TimeSpan(0, 0, seconds / 2)
                                      : new TimeSpan(0, 0, seconds);
             }
@@ -122,24 +121,24 @@ namespace StarcraftCalendar
                         if (calendarEvent.DateTimeAtCurrentTimeZone() <
                             DateTime.Now.AddMinutes(2 * Properties.Settings.Default.RefreshTimer))
                         {
-                            dpt.Stop();
+                            eventTimer.Stop();
                             Utility.ViewSome(Cache.CachedCalendarEvents.Where(
                                 x => x.DateTimeAtCurrentTimeZone() > DateTime.Now && x.DateTimeAtCurrentTimeZone()
                                      < DateTime.Now.AddMinutes(2*Properties.Settings.Default.RefreshTimer)).ToList());
                             int seconds = (int)
                                                  calendarEvent.DateTimeAtCurrentTimeZone()
                                                          .Subtract(DateTime.Now).TotalSeconds;
-                            dpt.Interval = seconds > 300
+                            eventTimer.Interval = seconds > 300
                                                  ? new TimeSpan(0, 0, seconds / 2)
                                                  : new TimeSpan(0, 0, seconds);
-                            dpt.Start();
+                            eventTimer.Start();
                         }
                     }
                 }
                 else
                 {
                     // No future event at all: check again in 30 minutes.
-                    dpt.Interval = new TimeSpan(0, 30, 0);
+                    eventTimer.Interval = new TimeSpan(0, 30, 0);
                 }
             }
         }

@@ -87,7 +87,7 @@ namespace StarcraftCalendar {
 
 
             try {
-                System.Xml.Linq.XDocument worldbox = GetXml("http://calendar-service.example/telririx/services/gettlfeatured");
+                System.Xml.Linq.XDocument featuredXml = GetXml("http://calendar-service.example/telririx/services/gettlfeatured");
 
 
 
@@ -96,16 +96,16 @@ namespace StarcraftCalendar {
                 // The query is deferred and runs at ToArray below. A FeaturedStream element
                 // without an Id attribute therefore throws there, on .Value, and lands in the
                 // catch, leaving Cache.FeaturedStreams unchanged.
-                var queryc = from feed in worldbox.Descendants("FeaturedStream")
+                var featuredIds = from feed in featuredXml.Descendants("FeaturedStream")
 
-                             select (string)feed.Attribute("Id").Value;
-
-
+                             select feed.Attribute("Id").Value;
 
 
 
 
-                Cache.FeaturedStreams = queryc.ToArray<string>();
+
+
+                Cache.FeaturedStreams = featuredIds.ToArray();
             } catch(Exception e) {
                 Log.Error(e);
                 if(Cache.LoadingWindow != null)
@@ -114,7 +114,7 @@ namespace StarcraftCalendar {
 
             //then lets download the xml of calendar data
 
-            System.Xml.Linq.XDocument worldbox1 = new System.Xml.Linq.XDocument();
+            System.Xml.Linq.XDocument calendarXml = new System.Xml.Linq.XDocument();
 
             Log.Info("Downloading Stream Data...");
             try {
@@ -132,23 +132,19 @@ namespace StarcraftCalendar {
 
             try {
                 try {
-                    // If this call throws, worldbox1 keeps the empty document created above, and
+                    // If this call throws, calendarXml keeps the empty document created above, and
                     // the finally block still passes it to GetNotificationsFromXml.
-                    worldbox1 = CalendarRepository.GetCalendarData();
+                    calendarXml = CalendarRepository.GetCalendarData();
                 } catch(Exception e) {
                     Log.Error(e);
-                    String a = "Can not connect to Team Liquid Calendar at the moment. Please try again later. ";
-                    String caption = "Connection Problems";
-                    MessageBoxButton button = MessageBoxButton.OK;
-                    MessageBoxImage icon = MessageBoxImage.Warning;
-
-
-                    MessageBoxResult rsltMessageBox = MessageBox.Show(a, caption, button, icon);
+                    MessageBoxResult result = MessageBox.Show(
+                        "Can not connect to Team Liquid Calendar at the moment. Please try again later. ",
+                        "Connection Problems", MessageBoxButton.OK, MessageBoxImage.Warning);
 
                     // An OK-only message box returns OK when dismissed, so this case runs after
                     // the user closes the warning. ViewAll then opens the notification area only
                     // if events are already cached.
-                    switch(rsltMessageBox) {
+                    switch(result) {
                         case MessageBoxResult.OK:
                         ViewAll();
                         if(Cache.LoadingWindow != null)
@@ -163,7 +159,7 @@ namespace StarcraftCalendar {
                                 // succeeded. An exception from parsing is not caught in this
                                 // method and propagates to the caller, skipping the ViewAll below.
                                 Log.Info("Parsing Calendar Data...");
-                CalendarRepository.GetNotificationsFromXml(worldbox1);
+                CalendarRepository.GetNotificationsFromXml(calendarXml);
 
                 Log.Info("Calendar Data Parsed");
 
@@ -184,8 +180,8 @@ namespace StarcraftCalendar {
             request.Method = "GET";
             request.Accept = "text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
             request.Headers.Add("Accept-Encoding", "gzip,deflate");
-            Version assversion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-            request.UserAgent = "SCCalendar/" + assversion.Major + "." + assversion.Minor + "." + assversion.Build + "." + assversion.Revision;
+            Version version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+            request.UserAgent = "SCCalendar/" + version.Major + "." + version.Minor + "." + version.Build + "." + version.Revision;
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
 
             // ContentLength is -1 when the server sends no length, so only an explicit zero length
@@ -197,14 +193,14 @@ namespace StarcraftCalendar {
 
             try
             {
-                xml = XDocument.Load((Stream)responseStream);
+                xml = XDocument.Load(responseStream);
             }
             finally
             {
                 // Disposing the decompressing wrapper also closes the response stream it wraps;
                 // Load has read the whole document by then.
                 if (responseStream != null)
-                    ((IDisposable)responseStream).Dispose();
+                    responseStream.Dispose();
             }
 
             return xml;
@@ -240,7 +236,7 @@ namespace StarcraftCalendar {
         public static bool IsThereFullscreen() {
 
             //get refer to the desktop window hwnd
-            IntPtr handlerC = GetDesktopWindow();
+            IntPtr desktopWindow = GetDesktopWindow();
 
 
             //get refer to the shell window hwnd
@@ -273,7 +269,7 @@ namespace StarcraftCalendar {
 
             //if window is not desktop or shell
 
-            if(!hWnd.Equals(IntPtr.Zero) && !hWnd.Equals(handlerC) && !hWnd.Equals(shellWindow)) {
+            if(!hWnd.Equals(IntPtr.Zero) && !hWnd.Equals(desktopWindow) && !hWnd.Equals(shellWindow)) {
 
                 //refer to the dimentions of the application windows
 
@@ -458,23 +454,22 @@ namespace StarcraftCalendar {
             TimeController tc = new TimeController();
             bool refreshed = false;
             try {
-                System.Xml.Linq.XDocument worldbox = new System.Xml.Linq.XDocument();
-                worldbox = GetXml("http://www.calendar-service.example/telririx/version.xml");
-                Version assversion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+                System.Xml.Linq.XDocument versionXml = GetXml("http://www.calendar-service.example/telririx/version.xml");
+                Version version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
 
 
 
-                string currentVersion = worldbox.Element("root").Element("currentversion").Value;
+                string currentVersion = versionXml.Element("root").Element("currentversion").Value;
                 refreshed = true;
-                if(currentVersion != "TelriRix" + assversion.Major + "." + assversion.Minor + "." + assversion.Build + "." + assversion.Revision) {
+                if(currentVersion != "TelriRix" + version.Major + "." + version.Minor + "." + version.Build + "." + version.Revision) {
                     Cache.GotUpdate = true;
                     RefreshAll();
-                    JustAFiller();
+                    StopRefreshAllFeature();
                     tc.StartMainTimer();
 
                 } else {
                     RefreshAll();
-                    JustAFiller();
+                    StopRefreshAllFeature();
                     tc.StartMainTimer();
                 }
             } catch(Exception ex) {
@@ -482,7 +477,7 @@ namespace StarcraftCalendar {
                 // A refresh that failed itself is not run a second time.
                 if(!refreshed)
                     RefreshAll();
-                JustAFiller();
+                StopRefreshAllFeature();
                 tc.StartMainTimer();
             }
             Log.Info("StartItAll() Ended");
@@ -493,7 +488,7 @@ namespace StarcraftCalendar {
         /// "RefreshAll" feature opened by StartItAll's Start attribute.
         /// </summary>
         [Feature("RefreshAll", EventType = FeatureEventTypes.Stop)]
-        private static void JustAFiller() { }
+        private static void StopRefreshAllFeature() { }
 
         /// <summary>
         /// Turns a signed offset into text. Duration takes the absolute value to choose a unit
@@ -505,8 +500,8 @@ namespace StarcraftCalendar {
         public static string HandleDateText(TimeSpan ts) {
 
             TimeSpan t = ts.Duration();
-            Double totalDuration = t.TotalSeconds;
-            System.String text = "";
+            double totalDuration = t.TotalSeconds;
+            string text = "";
             if(totalDuration < 1) {
                 return " It's Starting Now";
             } else if(totalDuration < 60) {
@@ -539,8 +534,7 @@ namespace StarcraftCalendar {
         /// HandleDescriptionText wraps a match in tags.
         /// </summary>
         public static string Surround(string original, string replacer, string match) {
-            string FindAlphaNum = match;
-            return Regex.Replace(original, FindAlphaNum, replacer, RegexOptions.IgnoreCase);
+            return Regex.Replace(original, match, replacer, RegexOptions.IgnoreCase);
         }
         /// <summary>
         /// Converts description markup into one Paragraph. Race markers become player tags, and
@@ -584,7 +578,7 @@ namespace StarcraftCalendar {
                 // field, get a style carrying the current cursor setting.
                 hlstyle = new Style();
                 hlstyle.Setters.Add(new Setter(TextElement.FontFamilyProperty, new FontFamily(new Uri("pack://application:,,/Content/#Eurostile"), "Eurostile")));
-                hlstyle.Setters.Add(new Setter(TextElement.FontSizeProperty, (Double)15));
+                hlstyle.Setters.Add(new Setter(TextElement.FontSizeProperty, 15.0));
                 hlstyle.Setters.Add(new Setter(TextElement.FontWeightProperty, FontWeights.Bold));
                 hlstyle.Setters.Add(new Setter(Inline.TextDecorationsProperty, null));
                 hlstyle.Setters.Add(new Setter(TextBlock.PaddingProperty, new Thickness(0, 0, 0, 0)));
@@ -630,12 +624,12 @@ namespace StarcraftCalendar {
 
                             var elk = new Regex(@"http://[^\\\""\[]*[^\)]").Match(part);
                             if(elk.Success) {
-                                Hyperlink wow = new Hyperlink(new Run(part)) {
+                                Hyperlink link = new Hyperlink(new Run(part)) {
                                     Style = hlstyle,
                                     NavigateUri = new Uri(elk.Groups[0].Value.Trim('(', ')', '!', '.'))
                                 };
-                                wow.Click += hl_Click;
-                                mainpara.Inlines.Add(wow);
+                                link.Click += hl_Click;
+                                mainpara.Inlines.Add(link);
                                 mainpara.Inlines.Add(new Run("\n"));
                             } else {
                                 mainpara.Inlines.Add(new Run(part + " "));
@@ -650,12 +644,12 @@ namespace StarcraftCalendar {
                             // error paragraph.
                             var elk = new Regex("http://[^\\\\\\\"\\[]*").Match(part);
                             if(elk.Success) {
-                                Hyperlink wow = new Hyperlink(new Run(part)) {
+                                Hyperlink link = new Hyperlink(new Run(part)) {
                                     Style = hlstyle,
                                     NavigateUri = new Uri(part)
                                 };
-                                wow.Click += hl_Click;
-                                mainpara.Inlines.Add(wow);
+                                link.Click += hl_Click;
+                                mainpara.Inlines.Add(link);
                                 mainpara.Inlines.Add(new Run("\n"));
                             } else {
                                 mainpara.Inlines.Add(new Run(part + " "));
@@ -677,28 +671,28 @@ namespace StarcraftCalendar {
         /// </summary>
         public static void ProcessTag(Paragraph mainpara, string tag) {
 
-            Match u = new Regex("\\[url=([^\\[\\]]*)]([^\\[\\]]*)\\[/url\\]").Match(tag);
+            Match urlTag = new Regex("\\[url=([^\\[\\]]*)]([^\\[\\]]*)\\[/url\\]").Match(tag);
 
-            if(u.Success) {
-                Hyperlink wow = new Hyperlink(new Run(u.Groups[2].Value)) {
+            if(urlTag.Success) {
+                Hyperlink link = new Hyperlink(new Run(urlTag.Groups[2].Value)) {
                     Style = hlstyle,
-                    NavigateUri = new Uri(u.Groups[1].Value)
+                    NavigateUri = new Uri(urlTag.Groups[1].Value)
                 };
-                wow.Click += hl_Click;
-                mainpara.Inlines.Add(wow);
+                link.Click += hl_Click;
+                mainpara.Inlines.Add(link);
 
                 return;
             } else {
 
-                Match ud = new Regex("\\[tlpd#([^\\#]*)\\#([^\\#\\]]*)(\\#[^\\#\\]]*)?(#[^\\]]*)?\\]([^\\[]*)\\[/tlpd\\]").Match(tag);
-                if(ud.Success) {
+                Match tlpdTag = new Regex("\\[tlpd#([^\\#]*)\\#([^\\#\\]]*)(\\#[^\\#\\]]*)?(#[^\\]]*)?\\]([^\\[]*)\\[/tlpd\\]").Match(tag);
+                if(tlpdTag.Success) {
 
-                    switch(ud.Groups[1].Value) {
+                    switch(tlpdTag.Groups[1].Value) {
                         case "players": {
                                 string icon = "";
                                 // The race comes from group 3; a missing or unrecognised race
                                 // shows the Protoss icon, the same as #P.
-                                switch(ud.Groups[3].Value) {
+                                switch(tlpdTag.Groups[3].Value) {
                                     case "#T": {
                                             icon = "Terran_Icon.png";
                                             break;
@@ -723,45 +717,44 @@ namespace StarcraftCalendar {
                                     Width = 20,
                                     VerticalAlignment = VerticalAlignment.Bottom,
                                 };
-                                ImageSourceConverter idk = new ImageSourceConverter();
+                                ImageSourceConverter converter = new ImageSourceConverter();
                                 var iconpath = "pack://application:,,/images/icons/" + icon;
 
-                                var tryyy = (ImageSource)idk.ConvertFromString(iconpath);
-                                img.Source = tryyy;
+                                img.Source = (ImageSource)converter.ConvertFromString(iconpath);
                                 // 6666 is the id HandleDescriptionText inserts for race markers,
                                 // so those names stay plain text. Any other id links to a site
                                 // path built from the kind, the id, an underscore and the name.
-                                if(ud.Groups[2].Value != "6666") {
-                                    Hyperlink st = new Hyperlink(new Run(ud.Groups[5].Value)) {
+                                if(tlpdTag.Groups[2].Value != "6666") {
+                                    Hyperlink playerLink = new Hyperlink(new Run(tlpdTag.Groups[5].Value)) {
                                         Style = hlstyle,
-                                        NavigateUri = new Uri("http://www.teamliquid.net/tlpd/korean/players/" + ud.Groups[2] + "_" + ud.Groups[5])
+                                        NavigateUri = new Uri("http://www.teamliquid.net/tlpd/korean/players/" + tlpdTag.Groups[2] + "_" + tlpdTag.Groups[5])
                                     };
-                                    st.Click += hl_Click;
+                                    playerLink.Click += hl_Click;
                                     mainpara.Inlines.Add(img);
-                                    mainpara.Inlines.Add(st);
+                                    mainpara.Inlines.Add(playerLink);
                                 } else {
                                     mainpara.Inlines.Add(img);
-                                    mainpara.Inlines.Add(new Run(ud.Groups[5].Value));
+                                    mainpara.Inlines.Add(new Run(tlpdTag.Groups[5].Value));
                                 }
                             }
                             break;
 
                         case "maps":
-                            Hyperlink st2 = new Hyperlink(new Run(ud.Groups[5].Value)) {
+                            Hyperlink mapLink = new Hyperlink(new Run(tlpdTag.Groups[5].Value)) {
                                 Style = hlstyle,
-                                NavigateUri = new Uri("http://www.teamliquid.net/tlpd/korean/maps/" + ud.Groups[2] + "_" + ud.Groups[5])
+                                NavigateUri = new Uri("http://www.teamliquid.net/tlpd/korean/maps/" + tlpdTag.Groups[2] + "_" + tlpdTag.Groups[5])
                             };
-                            st2.Click += hl_Click;
-                            mainpara.Inlines.Add(st2);
+                            mapLink.Click += hl_Click;
+                            mainpara.Inlines.Add(mapLink);
                             break;
 
                         case "teams":
-                            Hyperlink st3 = new Hyperlink(new Run(ud.Groups[5].Value)) {
+                            Hyperlink teamLink = new Hyperlink(new Run(tlpdTag.Groups[5].Value)) {
                                 Style = hlstyle,
-                                NavigateUri = new Uri("http://www.teamliquid.net/tlpd/korean/teams/" + ud.Groups[2] + "_" + ud.Groups[5])
+                                NavigateUri = new Uri("http://www.teamliquid.net/tlpd/korean/teams/" + tlpdTag.Groups[2] + "_" + tlpdTag.Groups[5])
                             };
-                            st3.Click += hl_Click;
-                            mainpara.Inlines.Add(st3);
+                            teamLink.Click += hl_Click;
+                            mainpara.Inlines.Add(teamLink);
                             break;
                     }
                 }

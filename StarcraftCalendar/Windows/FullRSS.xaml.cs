@@ -32,15 +32,15 @@ namespace StarcraftCalendar.Windows
         private static ILog Log =
     LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         /// <summary>
-        /// Number of Location entries in the current refresh, set by GatherRssData; when atmcounter
+        /// Number of Location entries in the current refresh, set by GatherRssData; when doneCount
         /// reaches it, every worker has reported.
         /// </summary>
-        int counter = 0;
+        int feedCount = 0;
         /// <summary>
         /// Completions counted so far in the current refresh, errors included; it is reset to zero
         /// before any worker starts, so a second refresh counts afresh.
         /// </summary>
-        int atmcounter = 0;
+        int doneCount = 0;
         private List<GenericFeedItem> mainlist = new List<GenericFeedItem>();
 
         public FullRSS()
@@ -140,8 +140,8 @@ namespace StarcraftCalendar.Windows
             XDocument doc = XDocument.Load(Utility.RssFeedsToList());
             // Every Location starts exactly one worker, and GotFeeds runs once per worker whatever
             // the outcome, so this count tells GotFeeds when the last one has finished.
-            counter = doc.Descendants("Location").Count();
-            atmcounter = 0;
+            feedCount = doc.Descendants("Location").Count();
+            doneCount = 0;
             // The foreach consumes the parallel query on the UI thread, so the controls below are
             // still created there; the URLs may arrive in a different order than the file lists
             // them.
@@ -175,10 +175,9 @@ namespace StarcraftCalendar.Windows
         /// </summary>
         private void ProcessLink(object state)
         {
-            string urls = (string)state;
+            string url = (string)state;
             try {
                 GenericFeedParser parser = new GenericFeedParser();
-                string url = urls;
                 List<GenericFeedItem> items = parser.ReadFeedItems(url);
 
                 foreach (var result in items.OrderByDescending(x=> x.PubDate))
@@ -206,7 +205,7 @@ namespace StarcraftCalendar.Windows
         /// </summary>
         public void LinkProcessed()
         {
-            atmcounter = atmcounter + 1;
+            doneCount = doneCount + 1;
             
             var groupByAuthorsQuery =
                     from l in Cache.CachedFeedItems
@@ -249,7 +248,7 @@ namespace StarcraftCalendar.Windows
             }
             // The DONE label appears only after every Location has been counted, the same
             // condition GotFeeds uses.
-            if (atmcounter == counter)
+            if (doneCount == feedCount)
             {
                 loadingarea.Visibility = Visibility.Collapsed;
                 consolelbl.Content = "DONE...";
@@ -284,7 +283,7 @@ namespace StarcraftCalendar.Windows
 
         /// <summary>
         /// Completion handler for one feed's worker. It runs on the UI thread and counts the feed
-        /// toward atmcounter whatever the outcome.
+        /// toward doneCount whatever the outcome.
         /// </summary>
         private void GotFeeds(TextBlock ts, RunWorkerCompletedEventArgs e, Stopwatch sw)
         {
@@ -349,34 +348,34 @@ namespace StarcraftCalendar.Windows
                     // The kind prefix comes from the first item's link, checked in this order:
                     // youtube, then blip, then anything that is not twitter counts as Rss. Twitter
                     // feeds get no prefix.
-                    string ty = "";
+                    string kind = "";
 
                     if (items.First().Link.Contains("youtube"))
                     {
-                        ty = "YouTube / ";
+                        kind = "YouTube / ";
                     }
                     else if (items.First().Link.Contains("blip"))
                     {
-                        ty = "Blip / ";
+                        kind = "Blip / ";
                     }
                     else if (!items.First().Link.Contains("twitter"))
                     {
-                        ty = "Rss / ";
+                        kind = "Rss / ";
                     }
 
                     // Name and time are padded into columns: "YouTube / " plus the trimmed source
                     // is padded to 30 characters, then " DONE in 0.85 s!" is right-aligned in 20.
-                    ts.Text = (ty + items.First().Source.Trim()).PadRight(30) + (" DONE in " + string.Format("{0:0.00}", sw.Elapsed.TotalSeconds) + " s!").PadLeft(20);
+                    ts.Text = (kind + items.First().Source.Trim()).PadRight(30) + (" DONE in " + string.Format("{0:0.00}", sw.Elapsed.TotalSeconds) + " s!").PadLeft(20);
                 }
             }
 
             // Failures are counted too, so a feed that errors still lets the refresh complete.
-            atmcounter = atmcounter + 1;
+            doneCount = doneCount + 1;
 
             // Only after the last worker reports is the console hidden and the panel rebuilt from
             // the whole cache in PubDate order, with the same Twitter or RSS choice as the
             // constructor.
-            if (atmcounter == counter)
+            if (doneCount == feedCount)
             {
                 loadingarea.Visibility = Visibility.Collapsed;
                 FutureListPanel.Children.Clear();
@@ -658,8 +657,7 @@ namespace StarcraftCalendar.Windows
             int count = System.Windows.Media.VisualTreeHelper.GetChildrenCount((sender as ToggleButton).Parent);
             for (int i = 0; i < count; i++)
             {
-                ToggleButton toggleButton = null;
-                toggleButton = System.Windows.Media.VisualTreeHelper.GetChild((sender as ToggleButton).Parent, i) as ToggleButton;
+                ToggleButton toggleButton = System.Windows.Media.VisualTreeHelper.GetChild((sender as ToggleButton).Parent, i) as ToggleButton;
                 if (toggleButton != null && toggleButton != (sender as ToggleButton))
                 {
                     toggleButton.IsChecked = false;

@@ -298,7 +298,7 @@ namespace StarcraftCalendar.Windows
         private void btnOption_Click(object sender, RoutedEventArgs e)
         {
             // Only one settings window is kept in Cache; later clicks bring it to the front.
-            if ((Cache.SettingsWindow == null))
+            if (Cache.SettingsWindow == null)
             {
                 Cache.SettingsWindow = new SettingsWindow(3);
                 Cache.SettingsWindow.Show();
@@ -306,13 +306,13 @@ namespace StarcraftCalendar.Windows
             else Cache.SettingsWindow.Activate();
         }
 
-        void DateTimeFilterChanged(DateTime dater)
+        void DateTimeFilterChanged(DateTime date)
         {
             foreach (CalendarItem myCalendarItem in FutureListPanel.Children)
             {
-                // Rows match when their local start falls on the same calendar day as dater,
+                // Rows match when their local start falls on the same calendar day as date,
                 // compared as short date strings.
-                if (myCalendarItem.GetData().DateTimeAtCurrentTimeZone().ToShortDateString() != dater.ToShortDateString())
+                if (myCalendarItem.GetData().DateTimeAtCurrentTimeZone().ToShortDateString() != date.ToShortDateString())
                 {
                     myCalendarItem.SetVisibility(Visibility.Collapsed);
                 }

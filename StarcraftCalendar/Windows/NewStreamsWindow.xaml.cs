@@ -73,7 +73,7 @@ namespace StarcraftCalendar.Windows
         {
             // DragMove throws unless the left button is down, so presses of other buttons are
             // ignored.
-            if ((e.LeftButton == MouseButtonState.Pressed))
+            if (e.LeftButton == MouseButtonState.Pressed)
                 DragMove();
         }
 
@@ -111,10 +111,10 @@ namespace StarcraftCalendar.Windows
             }
         }
 
-        private void StreamTagSelected(string Id)
+        private void StreamTagSelected(string id)
         {
-            streamid.Text = Id;
-            var stream = Cache.CachedStreams.FirstOrDefault(x => x.Id == Id);
+            streamid.Text = id;
+            var stream = Cache.CachedStreams.FirstOrDefault(x => x.Id == id);
             if (stream != null)
             {
                 // ImageSourceConverter turns a non-empty LogoSource string into an image; an empty
@@ -179,10 +179,10 @@ namespace StarcraftCalendar.Windows
             // otherwise the stream object is shown in an OldStreamPlayer window.
             if (Properties.Settings.Default.usenewplayer)
             {
-                var iPath = Assembly.GetExecutingAssembly().Location;
-                var strExeFilePath = System.IO.Path.GetDirectoryName(iPath);
+                var location = Assembly.GetExecutingAssembly().Location;
+                var directory = System.IO.Path.GetDirectoryName(location);
                 var proc = new System.Diagnostics.Process();
-                proc.StartInfo.FileName = strExeFilePath + "/TelriRixPlayer/BelsaRa.exe";
+                proc.StartInfo.FileName = directory + "/TelriRixPlayer/BelsaRa.exe";
                 proc.StartInfo.UseShellExecute = false;
                 proc.StartInfo.Arguments = Cache.CachedStreams.FirstOrDefault(x => x.Id == id).DataLink;
                 proc.Start();
@@ -190,8 +190,8 @@ namespace StarcraftCalendar.Windows
             }
             else
             {
-                var _streamPlayer = new OldStreamPlayer(Cache.CachedStreams.FirstOrDefault(x => x.Id == id));
-                _streamPlayer.Show();
+                var player = new OldStreamPlayer(Cache.CachedStreams.FirstOrDefault(x => x.Id == id));
+                player.Show();
             }
         }
 

@@ -1,7 +1,7 @@
 /*
  * Plays one stream in an embedded WebBrowser. The constructor picks a service page by provider and
  * passes the stream's DataLink to it in the query. Clicking "Chat" opens a single ChatPlayer
- * window beside the player. The `cht` field holds that window while it is open. Minimizing,
+ * window beside the player. The `chatPlayer` field holds that window while it is open. Minimizing,
  * restoring, clicking and closing the player are passed on to it. Every way of closing the window
  * disposes the browser through the Closing handler.
  */
@@ -45,7 +45,7 @@ namespace StarcraftCalendar.Windows
         /// <summary>
         /// Holds the stream so ShowChat can read its title and chat info later.
         /// </summary>
-        StreamInfo gsi;
+        StreamInfo streamInfo;
 
         [Feature("Show Old Stream Player")]
         public OldStreamPlayer(StreamInfo si)
@@ -61,9 +61,9 @@ namespace StarcraftCalendar.Windows
             this.Left = primaryScreenWorkingArea.Left + 20 + r.Next(100);
             this.Top = primaryScreenWorkingArea.Top + 20 + r.Next(100);
             
-            gsi = si;
+            streamInfo = si;
             // Streams with no chat info get no Chat label, so ShowChat cannot be reached for them.
-            if(string.IsNullOrEmpty(gsi.ChatInfo))
+            if(string.IsNullOrEmpty(streamInfo.ChatInfo))
             {
                 chtlbl.Visibility = Visibility.Collapsed;
             }
@@ -85,12 +85,12 @@ namespace StarcraftCalendar.Windows
 
             }
 
-            ImageSourceConverter ic = new ImageSourceConverter();
+            ImageSourceConverter converter = new ImageSourceConverter();
             // LogoSource may be a packaged resource URI or a web image URL. ImageSourceConverter
             // accepts either; an empty one leaves the default icon.
-            if (!string.IsNullOrEmpty(si.LogoSource)) Icon = (ImageSource)ic.ConvertFromString(si.LogoSource);
+            if (!string.IsNullOrEmpty(si.LogoSource)) Icon = (ImageSource)converter.ConvertFromString(si.LogoSource);
 
-            stitle.Text = gsi.Title;
+            stitle.Text = streamInfo.Title;
 
         }
 
@@ -101,16 +101,16 @@ namespace StarcraftCalendar.Windows
         private void MinimizeB(object sender, MouseButtonEventArgs e)
         {
             WindowState = WindowState.Minimized;
-            if (cht != null)
+            if (chatPlayer != null)
             {
-                cht.WindowState = WindowState.Minimized;
+                chatPlayer.WindowState = WindowState.Minimized;
             }
         }
         private void CloseB(object sender, MouseButtonEventArgs mouseButtonEventArgs)
         {
-            if (cht != null)
+            if (chatPlayer != null)
             {
-                cht.Close();
+                chatPlayer.Close();
             }
             webBrowser1.Dispose();
             Close();
@@ -131,7 +131,7 @@ namespace StarcraftCalendar.Windows
         /// <summary>
         /// Null whenever no chat window is open.
         /// </summary>
-        ChatPlayer cht;
+        ChatPlayer chatPlayer;
         
         
   
@@ -149,15 +149,15 @@ namespace StarcraftCalendar.Windows
 
             // Only one chat window can exist; further clicks do nothing while it is open. It opens
             // 5 pixels to the right of the player, with the same top edge.
-            if (cht == null)
+            if (chatPlayer == null)
             {
-                cht = new ChatPlayer(gsi.Title, gsi.ChatInfo);
-                cht.Closing += ChtNullify;
+                chatPlayer = new ChatPlayer(streamInfo.Title, streamInfo.ChatInfo);
+                chatPlayer.Closing += ClearChatPlayer;
 
-                cht.Left = Left + this.Width + 5;
-                cht.Top = Top;
+                chatPlayer.Left = Left + this.Width + 5;
+                chatPlayer.Top = Top;
 
-                cht.Show();
+                chatPlayer.Show();
 
             }
 
@@ -165,9 +165,9 @@ namespace StarcraftCalendar.Windows
         /// <summary>
         /// Clearing the field on close lets the next click open a new chat window.
         /// </summary>
-        private void ChtNullify(object sender, CancelEventArgs cancelEventArgs)
+        private void ClearChatPlayer(object sender, CancelEventArgs cancelEventArgs)
         {
-            cht = null;
+            chatPlayer = null;
         }
 
         /// <summary>
@@ -176,9 +176,9 @@ namespace StarcraftCalendar.Windows
         /// </summary>
         private void Window_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            if(cht != null)
+            if(chatPlayer != null)
             {
-                cht.Activate();
+                chatPlayer.Activate();
             }
         }
 
@@ -189,18 +189,18 @@ namespace StarcraftCalendar.Windows
         {
             if (WindowState == WindowState.Normal)
             {
-                if (cht != null)
+                if (chatPlayer != null)
                 {
-                    cht.WindowState = WindowState.Normal;
+                    chatPlayer.WindowState = WindowState.Normal;
                 }
             }
         }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            if (cht != null)
+            if (chatPlayer != null)
             {
-                cht.Close();
+                chatPlayer.Close();
             }
             Close();
         }
@@ -221,9 +221,9 @@ namespace StarcraftCalendar.Windows
         private void btnMinimize_Click(object sender, RoutedEventArgs e)
         {
             WindowState = WindowState.Minimized;
-            if (cht != null)
+            if (chatPlayer != null)
             {
-                cht.WindowState = WindowState.Minimized;
+                chatPlayer.WindowState = WindowState.Minimized;
             }
         }
 
