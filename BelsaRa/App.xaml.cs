@@ -43,17 +43,14 @@ namespace BelsaRa
 
         private void Application_Startup(object sender, StartupEventArgs e)
         {
-            var location = Assembly.GetExecutingAssembly().Location;
-            //Setup info based on app execution directory
-            string Home = System.IO.Path.GetDirectoryName(location);
             //Setup logging location (common for all users)
-            string CommonLogPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TelriRix");
+            string logFolder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TelriRix");
             //Define a log format
             PatternLayout logPattern = new log4net.Layout.PatternLayout("%date %-5level %message%newline");
             //Define the logging instance
             RollingFileAppender logFile = new RollingFileAppender();
             logFile.Layout = logPattern;
-            logFile.File = CommonLogPath + @"/Logs//LogFile.txt";
+            logFile.File = logFolder + @"/Logs//LogFile.txt";
             logFile.AppendToFile = true;
             // With MaxSizeRollBackups at 0, log4net keeps no backup files and truncates the log
             // when it reaches 5 MB; the Error threshold drops every lower-level message.
@@ -93,9 +90,9 @@ namespace BelsaRa
         public static void Main(string[] args)
         {
 
-            SplashScreen sp = new SplashScreen("BelsaRaSplashScreen.png");
+            SplashScreen splash = new SplashScreen("BelsaRaSplashScreen.png");
             // Passing true makes the splash close by itself once the application has loaded.
-            sp.Show(true);
+            splash.Show(true);
 
             // If the first argument contains "youtube", a second argument, when given, is the title;
             // otherwise only the id is taken, and the player finds the stream by its DataLink.
@@ -103,7 +100,7 @@ namespace BelsaRa
             {
                 if (!args[0].Contains("youtube"))
                 {
-                    id = args[0].ToString();
+                    id = args[0];
                 }
                 else
                 {
@@ -119,8 +116,8 @@ namespace BelsaRa
             }
 
 
-            string OScheck = Utility.getOSLegacy();
-            if (OScheck == "Vista" || OScheck == "7")
+            string osName = Utility.getOSLegacy();
+            if (osName == "Vista" || osName == "7")
             {                
                 AudioMixerHelper.SetVolume(65000);
             }

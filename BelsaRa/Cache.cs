@@ -10,7 +10,7 @@ namespace BelsaRa
 
     public class Cache
     {
-        private static ObservableCollection<StreamInfo> Stags;
+        private static ObservableCollection<StreamInfo> _cachedStreams;
         private static string[] _featuredStreamNames;
         private static Random mahRandom;
 
@@ -38,15 +38,15 @@ namespace BelsaRa
         {
             get
             {
-                if (Stags == null)
+                if (_cachedStreams == null)
                 {
-                    Stags = new ObservableCollection<StreamInfo>();
+                    _cachedStreams = new ObservableCollection<StreamInfo>();
                 }
-                return Stags;
+                return _cachedStreams;
             }
             set
             {
-                Stags = value;
+                _cachedStreams = value;
             }
         }
         /// <summary>

@@ -109,9 +109,8 @@ namespace BelsaRa.Class
             IntPtr shellHandle = GetShellWindow();
             RECT appBounds;
             System.Drawing.Rectangle screenBounds;
-            IntPtr hWnd;
 
-            hWnd = GetForegroundWindow();
+            IntPtr hWnd = GetForegroundWindow();
             // The desktop and shell windows are skipped, so only another window in the foreground
             // can be reported as full screen.
             if (!hWnd.Equals(System.IntPtr.Zero) && !hWnd.Equals(desktopHandle) && !hWnd.Equals(shellHandle))
@@ -198,8 +197,7 @@ namespace BelsaRa.Class
         {
             // The request is made before the cache check below, so a call with a filled cache
             // still fetches the document.
-            XDocument doc = null;    
-                doc = GetXml("http://www.streamcalendar.example/telririx/services/getbrandnewcachedxml");
+            XDocument doc = GetXml("http://www.streamcalendar.example/telririx/services/getbrandnewcachedxml");
 
 
             // No shuts the application down and Yes calls this method again, one level of
@@ -247,11 +245,11 @@ namespace BelsaRa.Class
                     itemStream.Provider = BelsaRa.Class.StreamProviderConverter.Get(item.Element("provider").Value);
                     itemStream.Title = item.Element("title").Value;
                     // Only the exact text "true" counts as true; "True" or "1" give false.
-                    itemStream.Online = item.Element("online").Value == "true" ? true : false;
+                    itemStream.Online = item.Element("online").Value == "true";
                     itemStream.Race = item.Element("race").Value == null ? "" : item.Element("race").Value;
                     itemStream.Language = item.Element("language").Value;
                     itemStream.League = item.Element("league").Value;
-                    itemStream.Featured = item.Element("featured").Value == "true" ? true : false;
+                    itemStream.Featured = item.Element("featured").Value == "true";
                     itemStream.DataLink = item.Element("datalink").Value;
                     itemStream.Description = item.Element("description").Value;
                     itemStream.ChatInfo = item.Element("chatinfo").Value;

@@ -184,11 +184,11 @@ namespace StarcraftCalendar.Class
                     newstream.Title = stream.Element("title").Value;
                     // Only the exact text "true" counts as online; any other value gives false.
                     // Featured is read the same way.
-                    newstream.Online = stream.Element("online").Value == "true" ? true : false;
+                    newstream.Online = stream.Element("online").Value == "true";
                     newstream.Race = stream.Element("race").Value ?? "";
                     newstream.Language = stream.Element("language").Value;
                     newstream.League = stream.Element("league").Value;
-                    newstream.Featured = stream.Element("featured").Value == "true" ? true : false;
+                    newstream.Featured = stream.Element("featured").Value == "true";
                     newstream.DataLink = stream.Element("datalink").Value;
                     newstream.Description = stream.Element("description").Value;
                     newstream.ChatInfo = stream.Element("chatinfo").Value;
@@ -300,7 +300,7 @@ namespace StarcraftCalendar.Class
                     si.Description = stream.Element("results").Element("description").Value ?? "";
                 }
                 // Online only when `status` is exactly "live".
-                si.Online = (stream.Element("results").Element("status").Value == "live") ? true : false;
+                si.Online = stream.Element("results").Element("status").Value == "live";
                 si.DataLink = "http://www.ustream.tv/flash/live/1/" +
                               stream.Element("results").Element("id").Value.Trim();
                 si.StreamName = stream.Element("results").Element("title").Value ?? "";
@@ -329,7 +329,7 @@ namespace StarcraftCalendar.Class
                 }
                 // Online when `format` is exactly "live". The viewer count comes from
                 // `stream_count`.
-                si.Online = (stream.Element("results").Element("format").Value == "live") ? true : false;
+                si.Online = stream.Element("results").Element("format").Value == "live";
                 si.DataLink = "http://www.justin.tv/widgets/live_embed_player.swf?channel=" +
                               stream.Element("results").Element("id").Value.Trim();
                 si.StreamName = stream.Element("results").Element("title").Value ?? "";
@@ -359,7 +359,7 @@ namespace StarcraftCalendar.Class
                 }
                 // The test is reversed compared with the other branches: any `islive` text except
                 // exactly "false", including empty text, counts as online.
-                si.Online = (stream.Element("results").Element("islive").Value == "false") ? false : true;
+                si.Online = stream.Element("results").Element("islive").Value != "false";
                 si.DataLink = "http://www.sc-streams.com/playlive.php?stream_id=" +
                               stream.Element("results").Element("id").Value.Trim();
                 si.StreamName = stream.Element("results").Element("name").Value ?? "";

@@ -49,7 +49,7 @@ namespace StarcraftCalendar.Windows
             HandleHyperlinkStyles();
 
             if (n.Show) OpacityShown();
-            else OpacityHiden();
+            else OpacityHidden();
         }
 
         private void HandleHyperlinkStyles()
@@ -92,12 +92,12 @@ namespace StarcraftCalendar.Windows
         public void UnCheckEvent()
         {
             ih.UnCheckEvent();
-            OpacityHiden();
+            OpacityHidden();
         }
 
-        public void SetVisibility(Visibility db)
+        public void SetVisibility(Visibility visibility)
         {
-            Visibility = db;
+            Visibility = visibility;
         }
 
         public CalendarEvent GetData()
@@ -111,7 +111,7 @@ namespace StarcraftCalendar.Windows
             OpacityShown();
         }
 
-        public void OpacityHiden()
+        public void OpacityHidden()
         {
             Opacity = 0.4;
         }

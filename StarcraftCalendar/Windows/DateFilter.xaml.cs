@@ -24,7 +24,7 @@ namespace StarcraftCalendar.Windows
     {
         private static readonly log4net.ILog Log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
  
-        public delegate void DateChanged(DateTime dater);
+        public delegate void DateChanged(DateTime date);
 
         public event DateChanged DateChangedHandler;
 
@@ -44,15 +44,15 @@ namespace StarcraftCalendar.Windows
             InitializeComponent();
         }
 
-        void DateClicked(DayTag sender, DateTime dater)
+        void DateClicked(DayTag sender, DateTime date)
         {
             Log.Info("Day Changed");
             HandleSelection(sender);
             
-            // x is a 1-based position, and finch stays 0 if sender is not found among the panel's
+            // x is a 1-based position, and index stays 0 if sender is not found among the panel's
             // children.
             int x = 0;
-            int finch = 0;
+            int index = 0;
 
             foreach (var daytag in sp.Children)
             {
@@ -60,7 +60,7 @@ namespace StarcraftCalendar.Windows
 
                 if(daytag == sender)
                 {
-                    finch = x;
+                    index = x;
                     break;
                 }
             }
@@ -68,9 +68,9 @@ namespace StarcraftCalendar.Windows
 
 
             // Example: clicking the fifth tag scrolls to 150 * (5 - 3) = 300.
-            sw.ScrollToHorizontalOffset((150) * (finch - 3));
+            sw.ScrollToHorizontalOffset(150 * (index - 3));
 
-            DateChangedHandler(dater);
+            DateChangedHandler(date);
         }
 
         private void HandleSelection(DayTag sender)
@@ -98,7 +98,7 @@ namespace StarcraftCalendar.Windows
 
                 if (g.DayTagDate.DayOfYear == DateTime.Now.DayOfYear)
                 {
-                    sw.ScrollToHorizontalOffset((150) * (x - 2));
+                    sw.ScrollToHorizontalOffset(150 * (x - 2));
 
                     HandleSelection(g);
                 }
@@ -123,7 +123,7 @@ namespace StarcraftCalendar.Windows
 
                 if (g.DayTagDate.DayOfYear == inc.DayOfYear)
                 {
-                    sw.ScrollToHorizontalOffset((150) * (x - 2));
+                    sw.ScrollToHorizontalOffset(150 * (x - 2));
 
                     HandleSelection(g);
                 }
@@ -153,29 +153,29 @@ namespace StarcraftCalendar.Windows
             var calendar = Application.Current.Windows.OfType<NewCalendar>().First();
             // Groups items by the date of their local start. Each tag takes the first item's time in
             // its group as its date, and groups keep the order of the panel's children.
-            var dude = calendar.FutureListPanel.Children.Cast<CalendarItem>().GroupBy(n => n.iNot.DateTimeAtCurrentTimeZone().Date)
+            var days = calendar.FutureListPanel.Children.Cast<CalendarItem>().GroupBy(n => n.iNot.DateTimeAtCurrentTimeZone().Date)
                 .Select(g => new { Day = g.Key, Date = g.First().iNot.DateTimeAtCurrentTimeZone(), Events = g });
 
             int x = 0;
-            int curindex = 0;
+            int todayIndex = 0;
 
-            foreach (var day in dude)
+            foreach (var day in days)
             {
                 x += 1;
-                DayTag dayt = new DayTag(day.Date, day.Events.Count());
-                dayt.ClickedHandler += new DayTag.Click(DateClicked);
-                sp.Children.Add(dayt);
+                DayTag dayTag = new DayTag(day.Date, day.Events.Count());
+                dayTag.ClickedHandler += new DayTag.Click(DateClicked);
+                sp.Children.Add(dayTag);
                 // Today is matched by comparing short date strings in the current culture. If no
-                // tag matches, curindex stays 0 and the strip scrolls to 150 * (0 - 3).
+                // tag matches, todayIndex stays 0 and the strip scrolls to 150 * (0 - 3).
                 if(day.Date.ToShortDateString() == DateTime.Now.ToShortDateString())
                 {
-                    curindex = x;
-                    selectedDay = dayt;
-                    dayt.Select();
+                    todayIndex = x;
+                    selectedDay = dayTag;
+                    dayTag.Select();
                 }
             }
 
-            sw.ScrollToHorizontalOffset((150) * (curindex - 3));
+            sw.ScrollToHorizontalOffset(150 * (todayIndex - 3));
         }
     }
 }

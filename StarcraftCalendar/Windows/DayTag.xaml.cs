@@ -29,7 +29,7 @@ namespace StarcraftCalendar.Windows
             
             InitializeComponent();
 
-            CultureInfo cul = new CultureInfo("en-US");
+            CultureInfo culture = new CultureInfo("en-US");
 
             DayTagDate = date;
 
@@ -52,11 +52,11 @@ namespace StarcraftCalendar.Windows
             }
             else if (date < DateTime.Now.AddDays(4) && date > DateTime.Now.AddDays(-3))
             {
-                DayLabel.Text = date.ToString("dddd", cul);
+                DayLabel.Text = date.ToString("dddd", culture);
             }
             else
             {
-                DayLabel.Text = date.ToString("dd MMMM", cul);
+                DayLabel.Text = date.ToString("dd MMMM", culture);
             }
             DayLabel.Text += " (" + count + ")";
         }
@@ -68,7 +68,7 @@ namespace StarcraftCalendar.Windows
             
         }
 
-        public delegate void Click(DayTag sender, DateTime dater);
+        public delegate void Click(DayTag sender, DateTime date);
 
         public void Select()
         {

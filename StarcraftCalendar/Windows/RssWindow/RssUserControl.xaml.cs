@@ -140,16 +140,15 @@ namespace StarcraftCalendar.Windows.RssWindow
         private void HandleHyperlinkStyles()
         {
             System.Windows.Media.BrushConverter myBrushConverter = new System.Windows.Media.BrushConverter();
-            System.Windows.Media.Brush forToColor = (System.Windows.Media.Brush)myBrushConverter.ConvertFrom("#FFC0FFFF");
-            forToColor.Opacity = 0.8;
-            FlowDocument doc = flowDoc;
+            System.Windows.Media.Brush linkBrush = (System.Windows.Media.Brush)myBrushConverter.ConvertFrom("#FFC0FFFF");
+            linkBrush.Opacity = 0.8;
             // Only top-level inlines are checked, so hyperlinks nested in other spans keep their
             // style.
-            foreach(Inline inline in ((Paragraph)doc.Blocks.FirstBlock).Inlines)
+            foreach(Inline inline in ((Paragraph)flowDoc.Blocks.FirstBlock).Inlines)
             {
                 if (inline is Hyperlink)
                 {
-                    ((Hyperlink)inline).Foreground = forToColor;
+                    ((Hyperlink)inline).Foreground = linkBrush;
                 }
             }
         }
@@ -158,7 +157,7 @@ namespace StarcraftCalendar.Windows.RssWindow
         {
             FullRSS fr = Application.Current.Windows.OfType<FullRSS>().FirstOrDefault();
             // Handled is never set, so the inner viewer still receives the wheel event.
-            bool up = e.Delta > 0 ? true : false;
+            bool up = e.Delta > 0;
             if ((up && maxedUpwards) || !up && maxedDownwards)
             {
                 if (fr != null)
@@ -170,19 +169,18 @@ namespace StarcraftCalendar.Windows.RssWindow
         }
         private void ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
-            double temp = e.VerticalOffset;
             // Offsets within 0.001 of zero count as the top, which absorbs rounding.
-            maxedUpwards = Math.Abs(temp) <= 0.001 ? true : false;
+            maxedUpwards = Math.Abs(e.VerticalOffset) <= 0.001;
             // Extent 500, viewport 200 and offset 300 gives 0, the bottom. Content shorter than
             // the viewport counts as the bottom too.
-            maxedDownwards = (Math.Abs(e.ExtentHeight - e.VerticalOffset - e.ViewportHeight) <= 0.001 || e.ExtentHeight < e.ViewportHeight) ? true : false;
+            maxedDownwards = Math.Abs(e.ExtentHeight - e.VerticalOffset - e.ViewportHeight) <= 0.001 || e.ExtentHeight < e.ViewportHeight;
         }
         #endregion
         public void SetVisibility(Visibility vis)
         {
             this.Visibility = vis;
         }
-        public void OpacityHiden()
+        public void OpacityHidden()
         {
             // Dimmed items stay visible at 40% opacity; OpacityShown restores full opacity.
             this.Opacity = 0.4;
@@ -205,11 +203,11 @@ namespace StarcraftCalendar.Windows.RssWindow
             // When the setting is off, the button does nothing.
             if (Properties.Settings.Default.usenewplayer)
             {
-                string thispath = Assembly.GetExecutingAssembly().Location;
-                string dirnow = System.IO.Path.GetDirectoryName(thispath);
+                string location = Assembly.GetExecutingAssembly().Location;
+                string directory = System.IO.Path.GetDirectoryName(location);
                 Process player = new Process();
                 // The player is looked for in TelriRixPlayer next to the running assembly.
-                player.StartInfo.FileName = dirnow + "/TelriRixPlayer/BelsaRa.exe";
+                player.StartInfo.FileName = directory + "/TelriRixPlayer/BelsaRa.exe";
                 player.StartInfo.UseShellExecute = false;
                 // Quotes are removed from both arguments, and spaces in the title become
                 // underscores, so title 'Game "One"' is passed as Game_One.

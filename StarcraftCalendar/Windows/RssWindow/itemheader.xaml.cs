@@ -36,12 +36,12 @@ namespace StarcraftCalendar.Windows.RssWindow {
             toolTip.Content = source;
             this.ToolTip = toolTip;
             if(link.Contains("blip")) {
-                ImageSourceConverter a = new ImageSourceConverter();
-                logo.Source = (ImageSource)a.ConvertFromString("pack://application:,,/images/logos/blip.jpg");
+                ImageSourceConverter converter = new ImageSourceConverter();
+                logo.Source = (ImageSource)converter.ConvertFromString("pack://application:,,/images/logos/blip.jpg");
 
             } else if(link.Contains("youtube")) {
-                ImageSourceConverter a = new ImageSourceConverter();
-                logo.Source = (ImageSource)a.ConvertFromString("pack://application:,,/images/logos/yt.gif");
+                ImageSourceConverter converter = new ImageSourceConverter();
+                logo.Source = (ImageSource)converter.ConvertFromString("pack://application:,,/images/logos/yt.gif");
             }
 
             lbl.Text = title;
