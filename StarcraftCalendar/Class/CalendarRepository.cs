@@ -18,9 +18,9 @@ namespace StarcraftCalendar.Class
 		public static XDocument GetCalendarData()
 		{
             Log.Info("Downloading Calendar Data...");
-            XDocument rs = Utility.GetXml("http://www.teamliquid.net/calendar/xml/calendar.xml");
+            XDocument calendarXml = Utility.GetXml("http://www.teamliquid.net/calendar/xml/calendar.xml");
             Log.Info("Calendar Data Downloaded");
-            return rs;
+            return calendarXml;
         }
 
 		public static void GetNotificationsFromXml(XDocument xml)
@@ -42,15 +42,15 @@ namespace StarcraftCalendar.Class
 		/// e.g. GomTV under ",GomTV", starts hidden; otherwise, including the first load when the
 		/// cache is null, true.
 		/// </summary>
-		private static bool GetShowInfo(string value, string type)
+		private static bool GetShowInfo(string id, string type)
 		{
 			if (Cache.CachedCalendarEvents != null)
 			{
-				if (Cache.CachedCalendarEvents.FirstOrDefault(x => x.Id == value) != null)
+				if (Cache.CachedCalendarEvents.FirstOrDefault(x => x.Id == id) != null)
 				{
-					return Cache.CachedCalendarEvents.FirstOrDefault(x => x.Id == value).Show;
+					return Cache.CachedCalendarEvents.FirstOrDefault(x => x.Id == id).Show;
 				}
-				else if (!string.IsNullOrEmpty(type) && (Properties.Settings.Default.eventfilter).Contains(type))
+				else if (!string.IsNullOrEmpty(type) && Properties.Settings.Default.eventfilter.Contains(type))
 				{
 					return false;
 				}

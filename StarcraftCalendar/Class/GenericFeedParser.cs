@@ -21,7 +21,7 @@ namespace StarcraftCalendar.Class
             // With no resolver, external DTDs and entities that the feed references are not
             // fetched.
             rss.XmlResolver = null;
-            string s;
+            string elementName;
             // Closing the reader also closes the file or network stream that it opened, also when a
             // read throws.
             using (rss)
@@ -30,10 +30,10 @@ namespace StarcraftCalendar.Class
                 {
                     if (rss.NodeType == XmlNodeType.Element)
                     {
-                        s = rss.Name;
+                        elementName = rss.Name;
                         // Only this test ignores case; other names keep their original case, so the
                         // switch only matches keys such as "pubDate" spelled exactly.
-                        if (s.ToLowerInvariant() == "item" || s.ToLowerInvariant() == "entry")
+                        if (elementName.ToLowerInvariant() == "item" || elementName.ToLowerInvariant() == "entry")
                         {
                             // The finished previous item is stored before a new one, seeded with the
                             // current source name, takes its place.
@@ -55,7 +55,7 @@ namespace StarcraftCalendar.Class
                                 {
                                     rss.Read();
                                 }
-                                if (s.ToLowerInvariant() == "title")
+                                if (elementName.ToLowerInvariant() == "title")
                                 {
                                     sourceName = rss.Value;
                                 }
@@ -73,9 +73,9 @@ namespace StarcraftCalendar.Class
                                     }
                                     // Only the first occurrence of a name within an item is kept, so a
                                     // repeated element never overwrites it.
-                                    if (!thisItem.Keys.Contains(s))
+                                    if (!thisItem.Keys.Contains(elementName))
                                     {
-                                        thisItem.Add(s, href ?? rss.Value);
+                                        thisItem.Add(elementName, href ?? rss.Value);
                                     }
                             
                                 }
@@ -92,36 +92,36 @@ namespace StarcraftCalendar.Class
 
             List<GenericFeedItem> allItems = new List<GenericFeedItem>();
             GenericFeedItem feedItem;
-            DateTime temp;
-            foreach (Dictionary<string,string> d in items)
+            DateTime pubDate;
+            foreach (Dictionary<string,string> fields in items)
             {
                 feedItem = new GenericFeedItem();
-                foreach(string key in d.Keys)
+                foreach(string key in fields.Keys)
                 {
                     switch (key)
                     {
                         case "title":
-                            feedItem.Title = d[key];
+                            feedItem.Title = fields[key];
                             break;
                         case "source":
-                            feedItem.Source = d[key];
+                            feedItem.Source = fields[key];
                             break;
                         case "link":
-                            feedItem.Link = d[key];
+                            feedItem.Link = fields[key];
                             break;
                         case "published":
                         case "pubDate":
                         case "issued":
                             
-                            // A failed parse leaves temp as DateTime.MinValue, so text like "soon"
+                            // A failed parse leaves pubDate as DateTime.MinValue, so text like "soon"
                             // gives the item the current time.
-                            DateTime.TryParse(d[key],out temp);
-                            feedItem.PubDate = temp != DateTime.MinValue ? temp : DateTime.Now;
+                            DateTime.TryParse(fields[key],out pubDate);
+                            feedItem.PubDate = pubDate != DateTime.MinValue ? pubDate : DateTime.Now;
                             break;
                         // If an item has both keys, whichever is enumerated last sets Description.
                         case "content":
                         case "description":
-                            feedItem.Description = d[key];
+                            feedItem.Description = fields[key];
                             break;
                     }
                 }

@@ -40,19 +40,19 @@ namespace StarcraftCalendar.Class
                     // outer catch logs it and neither the online flags nor `Cache.OnlineStreams`
                     // change.
                     XDocument doc = Utility.GetXml("http://sccalendar.example/telririx/services/gettlonline");
-                    XDocument twitterD = Utility.GetXml("http://twitter.com/statuses/user_timeline/sccalendar.rss");
+                    XDocument twitterXml = Utility.GetXml("http://twitter.com/statuses/user_timeline/sccalendar.rss");
                     
                     var currentlyonline = "";
                     IList<CalendarEvent> newstreams = new List<CalendarEvent>();
                     // Each announced event is stamped with the current local time converted to
                     // Korea Standard Time, split into year, month, day, hour and minute strings.
-                    TimeZoneInfo timeZoneSK = TimeZoneInfo.FindSystemTimeZoneById("Korea Standard Time");
-                    DateTime kTime = TimeZoneInfo.ConvertTime(DateTime.Now, TimeZoneInfo.Local, timeZoneSK);
+                    TimeZoneInfo koreaZone = TimeZoneInfo.FindSystemTimeZoneById("Korea Standard Time");
+                    DateTime koreaTime = TimeZoneInfo.ConvertTime(DateTime.Now, TimeZoneInfo.Local, koreaZone);
                     
                     // Scans feed items in document order and stops at the first item that was
                     // already announced or that falls outside the refresh window. Later items are
                     // never examined.
-                    foreach (var item in twitterD.Descendants("item"))
+                    foreach (var item in twitterXml.Descendants("item"))
                     {
                         var published = item.Element("pubDate").Value;
                         var publishedTime = DateTime.SpecifyKind(DateTime.Parse(published), DateTimeKind.Utc);
@@ -84,13 +84,13 @@ namespace StarcraftCalendar.Class
                                                : tweetedStream.TName;
                         newstreams.Add(new CalendarEvent("stream", friendlyName, " is now.", 
                                                          tweetedStream.Race,
-                                                         tweetedStream.DataLink, kTime.Year.ToString(), 
-                                                         kTime.Month.ToString(), kTime.Day.ToString(),
-                                                         kTime.Hour.ToString(), kTime.Minute.ToString(),
+                                                         tweetedStream.DataLink, koreaTime.Year.ToString(), 
+                                                         koreaTime.Month.ToString(), koreaTime.Day.ToString(),
+                                                         koreaTime.Hour.ToString(), koreaTime.Minute.ToString(),
                                                          "0", true));
                     }
                     // The newest item ends the next scan, so a stream is announced once.
-                    var newest = twitterD.Descendants("item").FirstOrDefault();
+                    var newest = twitterXml.Descendants("item").FirstOrDefault();
                     if (newest != null) Cache.LastNotifiedStream = newest.Element("title").Value;
 
                     // Clears every online flag first, so any cached stream missing from the
@@ -114,9 +114,9 @@ namespace StarcraftCalendar.Class
 
                                 // Online ids are matched against Pid, not Id. First throws when no
                                 // cached stream matches, and the per-element catch handles that.
-                                var st = Cache.CachedStreams.First(x => x.Pid == id);
-                                st.Online = true;
-                                st.CurrentViewerCount = int.Parse(viewercount);
+                                var onlineStream = Cache.CachedStreams.First(x => x.Pid == id);
+                                onlineStream.Online = true;
+                                onlineStream.CurrentViewerCount = int.Parse(viewercount);
 
                             }
                             catch(Exception ex)
@@ -146,10 +146,10 @@ namespace StarcraftCalendar.Class
             {
                 Log.Error(e);
             }
-            var v = Application.Current.Windows.OfType<NewStreamsWindow>().FirstOrDefault();
-            if(v != null)
+            var streamsWindow = Application.Current.Windows.OfType<NewStreamsWindow>().FirstOrDefault();
+            if(streamsWindow != null)
             {
-                v.UpdateLayout();
+                streamsWindow.UpdateLayout();
             }
         }
         /// <summary>
@@ -162,8 +162,6 @@ namespace StarcraftCalendar.Class
             Log.Info("Running GetAndLoadDataStatic()");
 
             XDocument cacheXml = Utility.GetXml("http://www.sccalendar.example/telririx/services/getbrandnewcachedxml");
-            string mypath = System.Reflection.Assembly.GetExecutingAssembly().Location;
-            System.IO.Path.GetDirectoryName(mypath);
 
             List<StreamInfo> temporaryCache = new List<StreamInfo>();
             Cache.CachedStreams.Clear();
@@ -232,7 +230,6 @@ namespace StarcraftCalendar.Class
         /// </summary>
         public static StreamInfo ProcessStream(XElement stream)
         {
-            ImageSourceConverter ic = new ImageSourceConverter();
             int rating = 0;
             if(stream.Element("rating") != null)
                 rating = int.Parse(stream.Element("rating").Value);
