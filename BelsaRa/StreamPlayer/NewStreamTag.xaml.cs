@@ -20,8 +20,8 @@ namespace BelsaRa.StreamPlayer
 
         public event Open OpenStreamHandler;
 
-        public delegate void Selected(string Id);
-        public delegate void Open(string Id);
+        public delegate void Selected(string id);
+        public delegate void Open(string id);
 
         public StreamInfo StreamTagInfo
         {
@@ -55,11 +55,11 @@ namespace BelsaRa.StreamPlayer
             {
                 if (e.ClickCount == 1)
                 {
-                    SelectedHandler((hiddenid.Text));
+                    SelectedHandler(hiddenid.Text);
                 }
                 else if (e.ClickCount == 2)
                 {
-                    OpenStreamHandler((hiddenid.Text));
+                    OpenStreamHandler(hiddenid.Text);
                 }
 
             }

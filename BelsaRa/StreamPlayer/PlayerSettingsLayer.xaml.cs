@@ -65,7 +65,7 @@ namespace BelsaRa.StreamPlayer
         }
 
 
-        public delegate void OnClick(StreamInfo gsi);
+        public delegate void OnClick(StreamInfo stream);
         public event OnClick OnClickHandler;
 
         public delegate void OnMouseDown(MouseButtonEventArgs e);

@@ -54,7 +54,7 @@ namespace BelsaRa.StreamPlayer
 
             switch (msg)
             {
-                case 0x0084/*NCHITTEST*/ :
+                case StreamPlayer.WM_NCHITTEST:
                     {
                         // The low word of lParam holds the screen x; values above 32767 are read
                         // as negative, e.g. 65531 becomes 65531 - 65536 = -5, for monitors left of
@@ -116,7 +116,7 @@ namespace BelsaRa.StreamPlayer
                         return new IntPtr((int)hitTestValue);
                     }
 
-                case 0x0024/*GETMINMAXINFO*/:
+                case StreamPlayer.WM_GETMINMAXINFO:
                     WindowHelper.GetMinMaxInfo(this, _hWnd, lParam);
                     // Marked handled so default processing does not also act on the message after
                     // WindowHelper.
