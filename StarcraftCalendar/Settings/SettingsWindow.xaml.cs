@@ -91,14 +91,14 @@ namespace StarcraftCalendar.Settings
 
         private void SettingsWindow_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
-            var lol = e.NewFocus as TextBox;
+            var textBox = e.NewFocus as TextBox;
 
-            if (lol == null) return;
+            if (textBox == null) return;
 
             // When a non-empty text box gets focus with the caret at the start, the caret moves to
             // the end so that typing appends.
-            if (lol.Text.Length > 0 && lol.CaretIndex == 0)
-                lol.CaretIndex = lol.Text.Length;
+            if (textBox.Text.Length > 0 && textBox.CaretIndex == 0)
+                textBox.CaretIndex = textBox.Text.Length;
         }
 
         private void Border_MouseDown(object sender, MouseButtonEventArgs e)

@@ -21,15 +21,15 @@ namespace StarcraftCalendar.Settings
         {
             // The stored value is read before InitializeComponent. Only "", "Left" and "Right"
             // select an item; any other value leaves the dropdown's selection unchanged.
-            var lol = Properties.Settings.Default.showNotClick;
+            var click = Properties.Settings.Default.showNotClick;
             InitializeComponent();
             
-            var xx = AudioMixerHelper.GetVolume();
-            slider1.Value = xx / 650;
+            var volume = AudioMixerHelper.GetVolume();
+            slider1.Value = volume / 650;
 
-            if (lol == "") { ClickDrop.SelectedIndex = 0; }
-            if (lol == "Left") { ClickDrop.SelectedIndex = 1; }
-            if (lol == "Right") { ClickDrop.SelectedIndex = 2; }
+            if (click == "") { ClickDrop.SelectedIndex = 0; }
+            if (click == "Left") { ClickDrop.SelectedIndex = 1; }
+            if (click == "Right") { ClickDrop.SelectedIndex = 2; }
         }
 
         private void ClickDrop_SelectionChanged(object sender, SelectionChangedEventArgs e)

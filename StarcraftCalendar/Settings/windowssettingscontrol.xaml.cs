@@ -28,10 +28,9 @@ namespace StarcraftCalendar.Settings
         {
             InitializeComponent();
 
-            ComboBoxItem c;
             foreach (Screen s in System.Windows.Forms.Screen.AllScreens)
             {
-                c = new ComboBoxItem();
+                ComboBoxItem c = new ComboBoxItem();
                 c.Content = "   " + s.DeviceName;
                 c.Style = (Style)this.FindResource("ScComboBoxItemStyle");
 
@@ -79,7 +78,7 @@ namespace StarcraftCalendar.Settings
 
         private void checkBox3_Checked(object sender, RoutedEventArgs e)
         {
-            rkApp.SetValue("StarcraftCalendar",(Assembly.GetExecutingAssembly().Location).ToString());
+            rkApp.SetValue("StarcraftCalendar", Assembly.GetExecutingAssembly().Location);
         }
 
         private void checkBox3_Unchecked(object sender, RoutedEventArgs e)

@@ -26,7 +26,7 @@ namespace StarcraftCalendar.Windows
         {
             InitializeComponent();
             var version = Assembly.GetExecutingAssembly().GetName().Version;
-            textBox123.Text = "Hey There!\r\n" +
+            aboutText.Text = "Hey There!\r\n" +
                     "This is the v." + version.Major + "." + version.Minor + "." + version.Build + "." + version.Revision + " of Starcraft Calendar.\r\n" +
                     "Created by Alex \"Quasar\" Doe in Visual Stuido 2010 using WPF and C# on .Net 4.0 platform.\r\n\r\n" +
                     "Starcraft 2, Battle.net and Blizzard Entertainment are trademarks or registered trademarks of Blizzard Entertainment in the U.S. and/or other countries. ScCalendar is just a fan work and not endorsed by or affiliated with Blizzard Entertainment.\r\n\r\n" +

@@ -15,7 +15,7 @@ namespace StarcraftCalendar.Windows
         public LoadingWindow()
         {
             InitializeComponent();
-            loading.Content = LoadingMessege();
+            loading.Content = LoadingMessage();
 
             var graphics = Graphics.FromHwnd(IntPtr.Zero);
             // A DPI of 144 maps to 150 percent and 120 maps to 125; any other value counts as 100.
@@ -33,7 +33,7 @@ namespace StarcraftCalendar.Windows
             Width = 382;
         }
 
-        private string LoadingMessege()
+        private string LoadingMessage()
         {
             var actions = new[] { "Recalibrating", "Excavating", "Finalizing", "Acquiring", "Locking", "Fueling", "Extracting", "Binding" };
             var materials = new[] { "flux", "data", "spline", "storage", "plasma", "cache", "laser" };
