@@ -121,7 +121,7 @@ namespace StarcraftCalendar.Windows
         /// Refresh button handler: it throws away the shown list and the shared cache and fetches
         /// every feed again.
         /// </summary>
-        private void ChangePastFutureEvents_OnMouseDown(object sender, RoutedEventArgs routedEventArgs)
+        private void Refresh_Click(object sender, RoutedEventArgs routedEventArgs)
         {
             GatherRssData();    
         }
