@@ -612,21 +612,21 @@ namespace StarcraftCalendar {
         }
 
         private static void ProcessText(Paragraph mainpara, string s) {
-            Match udm = new Regex("http://[^\\\\\\\"\\[]*").Match(s);
-            if(udm.Success) {
-                string[] splitted = s.Split(new Char[] { '\n', '\r' });
-                foreach(var line in splitted) {
+            Match textUrl = new Regex("http://[^\\\\\\\"\\[]*").Match(s);
+            if(textUrl.Success) {
+                string[] lines = s.Split(new Char[] { '\n', '\r' });
+                foreach(var line in lines) {
 
-                    var el = new Regex("http://[^\\\\\\\"\\[]*").Match(line);
-                    if(el.Success) {
+                    var lineUrl = new Regex("http://[^\\\\\\\"\\[]*").Match(line);
+                    if(lineUrl.Success) {
                         string[] split = line.Split(new Char[] { ' ' });
                         foreach(var part in split) {
 
-                            var elk = new Regex(@"http://[^\\\""\[]*[^\)]").Match(part);
-                            if(elk.Success) {
+                            var partUrl = new Regex(@"http://[^\\\""\[]*[^\)]").Match(part);
+                            if(partUrl.Success) {
                                 Hyperlink link = new Hyperlink(new Run(part)) {
                                     Style = hlstyle,
-                                    NavigateUri = new Uri(elk.Groups[0].Value.Trim('(', ')', '!', '.'))
+                                    NavigateUri = new Uri(partUrl.Groups[0].Value.Trim('(', ')', '!', '.'))
                                 };
                                 link.Click += hl_Click;
                                 mainpara.Inlines.Add(link);
@@ -636,14 +636,14 @@ namespace StarcraftCalendar {
                             }
                         }
                     } else {
-                        string[] spl = line.Split(new char[] { ' ' });
-                        foreach(var part in spl) {
+                        string[] words = line.Split(new char[] { ' ' });
+                        foreach(var part in words) {
 
                             // new Uri(part) takes the whole, untrimmed word. A word that Uri
                             // cannot parse throws, and HandleDescriptionText turns that into its
                             // error paragraph.
-                            var elk = new Regex("http://[^\\\\\\\"\\[]*").Match(part);
-                            if(elk.Success) {
+                            var partUrl = new Regex("http://[^\\\\\\\"\\[]*").Match(part);
+                            if(partUrl.Success) {
                                 Hyperlink link = new Hyperlink(new Run(part)) {
                                     Style = hlstyle,
                                     NavigateUri = new Uri(part)
